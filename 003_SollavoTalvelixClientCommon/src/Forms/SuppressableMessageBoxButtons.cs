@@ -1,0 +1,12 @@
+namespace Sollavo.TalvelixClientCommon.Forms
+{
+    /// <summary>
+    /// The numbers match MessageBoxButtons, where OK is 0, OKCancel 1 and YesNo 4.
+    /// </summary>
+    public enum SuppressableMessageBoxButtons
+    {
+        OK,
+        OKCancel,
+        YesNo = 4,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Sollavo.TalvelixComAddin.DataModel
+{
+    /// <summary>
+    /// Follows the sender-plus-arguments event pattern, with RssReaderErrorEventArgs in place of
+    /// plain EventArgs.
+    /// </summary>
+    public delegate void RssReaderErrorEventHandler(object sender, RssReaderErrorEventArgs e);
+}
