@@ -19,6 +19,7 @@ namespace Caldera.ShellHandler
         IM,
         TestDaemon,
         DataServer,
-        Welmedex
+        Welmedex,
+        XLTrading
     }
 }

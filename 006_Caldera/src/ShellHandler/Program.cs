@@ -127,6 +127,7 @@ namespace Caldera.ShellHandler
 											try
 											{
 												m.WaitOne();
+												System.IO.Directory.CreateDirectory(SharedUtils.GetLocalUserDataPath(CalderaApplication.Rtd));
 												System.IO.File.WriteAllLines(path, loginDetails.SoftwareComponents);
 												m.ReleaseMutex();
 											}
