@@ -61,7 +61,7 @@ namespace Sollavo.TalvelixApiCommon
         /// With identifiers isin/ab12 and cusip/x9 and "ISIN" ignored, the result is "CUSIP:X9". No
         /// identifiers gives an empty string. A null type or value throws.
         /// </summary>
-        public string getIdentifierKey(string[] typesToIgnore)
+        public string getIdentifierKey(params string[] typesToIgnore)
         {
             StringBuilder identifier = new StringBuilder();
             bool firstId = true;

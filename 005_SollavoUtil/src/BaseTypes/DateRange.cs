@@ -240,9 +240,9 @@ namespace Sollavo.Util.BaseTypes
                 return NullRange;
             } else {
                 DateTime from = r1.From;
-                // Trims whichever end of r1 r2 covers; for r1 1st-10th and r2 1st-4th the result
-                // is 5th-10th.
-                if ( r2.From == r1.From ) {
+                // Trims whichever end of r1 r2 covers; for r1 1st-10th and r2 1st-4th (or an r2
+                // that starts earlier) the result is 5th-10th.
+                if ( r2.From <= r1.From ) {
                     if ( r2.To < DateTime.MaxValue ) {
                         from = r2.To.AddDays( 1 );
                     } else {

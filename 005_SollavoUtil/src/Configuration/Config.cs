@@ -74,12 +74,9 @@ namespace Sollavo.Util.Configuration
 
         public Config(string dirName, string fileName, bool isMergeFileFormat = false)
         {
-            m_fullFileName = dirName;
-
-            // Joins the directory and file name with a Windows path separator.
-            if (!m_fullFileName.EndsWith("\\")) m_fullFileName += "\\";
-
-            m_fullFileName += fileName;
+            // Joins the directory and file name with the platform's path separator, as the
+            // callers that save the same file do.
+            m_fullFileName = System.IO.Path.Combine(dirName, fileName);
 
             IsMergeFileFormat = isMergeFileFormat;
         }

@@ -147,8 +147,8 @@ namespace Sollavo.Util.Scheduling
 			if (UseNumberedDay)
 			{
 				// Moves to DayToRun in the target month. For example, 31 Jan plus 1 month is 28
-				// Feb, and with day 15 that gives 12 Feb.
-				ret = ret.AddDays(DayToRun - date.Day);
+				// Feb, and with day 15 that gives 15 Feb.
+				ret = ret.AddDays(DayToRun - ret.Day);
 			}
 			else
 			{

@@ -1,0 +1,10 @@
+namespace Sollavo.Util.Logging
+{
+    public enum LogLevel
+    {
+        DEBUG,
+        INFO,
+        WARNING,
+        ERROR
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Dundas chart control (Dundas.Charting.WebControl), a renderer that is not rebuilt here:
+// a plain object model with the members Sollavo.Util sets, and a simple bitmap renderer for Chart.Save.
+namespace Dundas.Charting.WebControl
+{
+    /// <summary>
+    /// How a background image fills its element.
+    /// </summary>
+    public enum ChartImageWrapMode
+    {
+        Tile, TileFlipX, TileFlipXY, TileFlipY, Unscaled, Scaled
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the Dundas chart control (Dundas.Charting.WebControl), a renderer that is not rebuilt here:
+// a plain object model with the members Sollavo.Util sets, and a simple bitmap renderer for Chart.Save.
+namespace Dundas.Charting.WebControl
+{
+    /// <summary>
+    /// Type of the X values of a series.
+    /// </summary>
+    public enum ChartValueTypes
+    {
+        Auto, Double, Int32, String, Date, DateTime, Time
+    }
+}

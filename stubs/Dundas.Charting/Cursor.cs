@@ -1,0 +1,12 @@
+// Stand-in for the Dundas chart control (Dundas.Charting.WebControl), a renderer that is not rebuilt here:
+// a plain object model with the members Sollavo.Util sets, and a simple bitmap renderer for Chart.Save.
+namespace Dundas.Charting.WebControl
+{
+    /// <summary>
+    /// The selection cursor of an axis direction; UserEnabled allows zooming by selection.
+    /// </summary>
+    public class Cursor
+    {
+        public bool UserEnabled { get; set; }
+    }
+}

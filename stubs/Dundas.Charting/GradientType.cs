@@ -1,0 +1,12 @@
+// Stand-in for the Dundas chart control (Dundas.Charting.WebControl), a renderer that is not rebuilt here:
+// a plain object model with the members Sollavo.Util sets, and a simple bitmap renderer for Chart.Save.
+namespace Dundas.Charting.WebControl
+{
+    /// <summary>
+    /// Background gradient of a chart element.
+    /// </summary>
+    public enum GradientType
+    {
+        None, TopBottom, LeftRight, Center, DiagonalLeft, DiagonalRight, HorizontalCenter, VerticalCenter
+    }
+}
