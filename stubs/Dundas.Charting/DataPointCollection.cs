@@ -55,11 +55,6 @@ namespace Dundas.Charting.WebControl
             return m_points.Count - 1;
         }
 
-        public void Clear()
-        {
-            m_points.Clear();
-        }
-
         public IEnumerator<DataPoint> GetEnumerator()
         {
             return m_points.GetEnumerator();

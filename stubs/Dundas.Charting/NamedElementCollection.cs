@@ -45,16 +45,6 @@ namespace Dundas.Charting.WebControl
             return this[name] != null;
         }
 
-        public bool Remove(T item)
-        {
-            return m_items.Remove(item);
-        }
-
-        public void Clear()
-        {
-            m_items.Clear();
-        }
-
         public IEnumerator<T> GetEnumerator()
         {
             return m_items.GetEnumerator();

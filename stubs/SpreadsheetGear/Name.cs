@@ -19,11 +19,6 @@ namespace SpreadsheetGear
             m_name = name;
         }
 
-        public string RefersTo
-        {
-            get { return "=" + m_name.RefersToFormula; }
-        }
-
         /// <summary>The cells of a name that refers to one block of one sheet (e.g. Sheet1!$A$1:$B$2).</summary>
         public IRange RefersToRange
         {

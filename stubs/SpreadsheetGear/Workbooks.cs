@@ -15,18 +15,6 @@ namespace SpreadsheetGear
         {
         }
 
-        public int Count
-        {
-            get { return m_workbooks.Count; }
-        }
-
-        public IWorkbook Add()
-        {
-            IWorkbook workbook = new Workbook(null);
-            m_workbooks.Add(workbook);
-            return workbook;
-        }
-
         public IWorkbook Open(string filename)
         {
             IWorkbook workbook = new Workbook(filename);

@@ -14,11 +14,6 @@ namespace SpreadsheetGear
             m_workbook = workbook;
         }
 
-        public int Count
-        {
-            get { return m_workbook.Book.NumberOfSheets; }
-        }
-
         public IWorksheet this[int index]
         {
             get

@@ -9,11 +9,11 @@ namespace Sollavo.Util.BaseTypes
     public class BusinessDateHelper
     {
         /// <summary>
-        /// Both callers pass false; the flag is kept but changes nothing.
+        /// Both callers pass false; what true would change is not visible from them, so the flag
+        /// is not used.
         /// </summary>
-        public BusinessDateHelper(bool includeWeekends)
+        public BusinessDateHelper(bool option)
         {
-            m_includeWeekends = includeWeekends;
         }
 
         public static bool isBusinessDay(DateTime date)
@@ -46,7 +46,5 @@ namespace Sollavo.Util.BaseTypes
             }
             return result;
         }
-
-        private bool m_includeWeekends;
     }
 }

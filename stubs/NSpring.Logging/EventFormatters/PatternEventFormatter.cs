@@ -21,10 +21,6 @@ namespace NSpring.Logging.EventFormatters {
             this.pattern = pattern ?? "";
         }
 
-        public string Pattern {
-            get { return pattern; }
-        }
-
         public override string Format(Event _event) {
             StringBuilder sb = new StringBuilder();
             int i = 0;

@@ -29,10 +29,5 @@ namespace SpreadsheetGear.Drawing
         {
             return new Color(colour.A, colour.R, colour.G, colour.B);
         }
-
-        public static explicit operator System.Drawing.Color(Color colour)
-        {
-            return System.Drawing.Color.FromArgb(colour.A, colour.R, colour.G, colour.B);
-        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
@@ -34,14 +35,14 @@ namespace Sollavo.Util.Cache.XML
                 get { return false; }
             }
 
+            /// <summary>
+            /// Numbers are handed to XPath as doubles; values that are neither numbers, booleans
+            /// nor node sets are handed on as their invariant text.
+            /// </summary>
             public XPathResultType VariableType
             {
                 get
                 {
-                    if (Value is string)
-                    {
-                        return XPathResultType.String;
-                    }
                     if (Value is bool)
                     {
                         return XPathResultType.Boolean;
@@ -50,25 +51,31 @@ namespace Sollavo.Util.Cache.XML
                     {
                         return XPathResultType.NodeSet;
                     }
-                    if (Value is IConvertible)
+                    if (Value != null && isNumber(Type.GetTypeCode(Value.GetType())))
                     {
                         return XPathResultType.Number;
                     }
-                    return XPathResultType.Any;
+                    return XPathResultType.String;
                 }
             }
 
             public object Evaluate(XsltContext xsltContext)
             {
-                if (VariableType == XPathResultType.Number)
+                switch (VariableType)
                 {
-                    return Convert.ToDouble(Value);
-                }
-                if (Value is XPathNodeIterator)
-                {
-                    return ((XPathNodeIterator)Value).Clone();
+                    case XPathResultType.Number:
+                        return Convert.ToDouble(Value, CultureInfo.InvariantCulture);
+                    case XPathResultType.NodeSet:
+                        return ((XPathNodeIterator)Value).Clone();
+                    case XPathResultType.String:
+                        return Convert.ToString(Value, CultureInfo.InvariantCulture) ?? String.Empty;
                 }
                 return Value;
+            }
+
+            private static bool isNumber(TypeCode typeCode)
+            {
+                return typeCode >= TypeCode.SByte && typeCode <= TypeCode.Decimal;
             }
         }
 

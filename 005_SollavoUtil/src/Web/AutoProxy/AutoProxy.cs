@@ -73,8 +73,8 @@ namespace Sollavo.Util.Web.AutoProxy
             }
             finally
             {
-                //Step 6:Close the session
-                Win32Api.WinHttpCloseHandle(lpSession);
+                //Step 6:Close the session (none is open when WinHttpOpen failed or could not be called)
+                if (lpSession != IntPtr.Zero) Win32Api.WinHttpCloseHandle(lpSession);
             }
             return retVal;
         }

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using Dundas.Charting.WebControl;
+using ICSharpCode.SharpZipLib.Zip;
+using Sollavo.Util.Charts;
+using Sollavo.Util.Charts.ChartStyle;
+using Sollavo.Util.Export;
+using Sollavo.Util.Properties;
+using Xunit;
+
+namespace Enterprise.Tests.P005
+{
+	public class ChartTests
+	{
+		const string StyleXml =
+			"<ChartStyleConfig><ChartStyles><ChartStyle Name=\"Prices\">" +
+			"<FileType>.jpg</FileType><BackgroundColour>255,255,224</BackgroundColour>" +
+			"<BackgroundGradientEndColour>#FFFFFF</BackgroundGradientEndColour><BackgroundGradientType>TopBottom</BackgroundGradientType>" +
+			"<ChartAreaStyles><ChartAreaStyle><BackgroundColour>#F0F0F0</BackgroundColour>" +
+			"<AxisStyles><AxisStyle Name=\"yaxis\" StartFromZero=\"false\" /></AxisStyles></ChartAreaStyle></ChartAreaStyles>" +
+			"<SeriesStyles><SeriesStyle><Name>Bid</Name><Colour>0,128,255</Colour><Width>3</Width><Type>column</Type>" +
+			"<LineStyle>dash</LineStyle><YAxis>secondary</YAxis>" +
+			"<AxisValueMaps><AxisValueMap><Remove Value=\" Corp$\" /><Replace OldValue=\"^Intl\" NewValue=\"International\" /></AxisValueMap></AxisValueMaps>" +
+			"</SeriesStyle></SeriesStyles>" +
+			"<ChartLegendStyles><ChartLegendStyle Name=\"default\" Enabled=\"false\"/></ChartLegendStyles>" +
+			"</ChartStyle></ChartStyles></ChartStyleConfig>";
+
+		static Chart MakeChart(string id)
+		{
+			Chart chart = new Chart();
+			chart.ID = id;
+			chart.ChartAreas.Add("Default");
+			Series bid = chart.Series.Add("Bid");
+			bid.Points.AddXY("Intl Paper Corp", 2500000);
+			bid.Points.AddXY("Acme Corp", 5000000);
+			Series ask = chart.Series.Add("Ask");
+			ask.Points.AddXY("Intl Paper Corp", 10);
+			ask.Points.AddXY("Acme Corp", 20);
+			return chart;
+		}
+
+		[Fact]
+		public void StyleFromChartStyleConfig_IsApplied_AndChartExporterZipsTheImages()
+		{
+			using (TempDir dir = new TempDir())
+			{
+				dir.Write("chart_styles.xml", StyleXml);
+				ChartStyleConfig.initConfig(dir.Path, "chart_styles.xml");
+				ChartStyle style = ChartStyleConfig.getInstance().ChartStyles.Find("prices");
+
+				Chart chart = MakeChart("Prices");
+				DundasChartStyleHelper.ApplyChartStyle(chart, style);
+				DundasChartStyleHelper.ApplyChartValueMappings(chart, style);
+
+				Assert.Equal(ChartImageType.Jpeg, chart.ImageType);
+				Assert.Equal(Color.FromArgb(255, 255, 224).ToArgb(), chart.BackColor.ToArgb());
+				Assert.Equal(GradientType.TopBottom, chart.BackGradientType);
+				Assert.Equal(Color.FromArgb(240, 240, 240).ToArgb(), chart.ChartAreas[0].BackColor.ToArgb());
+				Assert.False(chart.ChartAreas[0].AxisY.StartFromZero);
+				Assert.True(chart.ChartAreas[0].AxisX.StartFromZero);
+				Series bid = chart.Series["Bid"];
+				Assert.Equal(Color.FromArgb(0, 128, 255).ToArgb(), bid.Color.ToArgb());
+				Assert.Equal(SeriesChartType.Column, bid.Type);
+				Assert.Equal(ChartDashStyle.Dash, bid.BorderStyle);
+				Assert.Equal(3, bid.BorderWidth);
+				Assert.Equal(AxisType.Secondary, bid.YAxisType);
+				Assert.Equal(new[] { "International Paper", "Acme" }, new[] { bid.Points[0].AxisLabel, bid.Points[1].AxisLabel });
+				// series styles match by position: the second series keeps its own settings
+				Assert.Equal(SeriesChartType.Line, chart.Series["Ask"].Type);
+				Assert.Equal("Acme Corp", chart.Series["Ask"].Points[1].AxisLabel);
+				Assert.False(chart.Legend.Enabled);
+
+				MemoryStream zip = new MemoryStream();
+				new ChartExporter().export(zip, new object[] { chart, MakeChart("Spare") });
+
+				List<string> names = new List<string>();
+				using (ZipInputStream input = new ZipInputStream(new MemoryStream(zip.ToArray())))
+				{
+					ZipEntry entry;
+					while ((entry = input.GetNextEntry()) != null)
+					{
+						names.Add(entry.Name);
+						MemoryStream image = new MemoryStream();
+						input.CopyTo(image);
+						image.Position = 0;
+						using (Image read = Image.FromStream(image))
+						{
+							Assert.Equal(chart.Width, read.Width);
+						}
+					}
+				}
+				Assert.Equal(new[] { "Prices.Jpeg", "Spare.Png" }, names);
+			}
+		}
+
+		[Fact]
+		public void ChartHelper_SetsTitlesFromProperties_ScalesAxes_AndEnablesZoom()
+		{
+			PropertyDefinitionList<PropertyDefinition> properties = new PropertyDefinitionList<PropertyDefinition>();
+			PropertyDefinition bidProperty = new PropertyDefinition("Bid", "Bid in {ccy}", 0);
+			bidProperty.LongDisplayName = "Bid price";
+			bidProperty.Units = "{ccy}";
+			bidProperty.FormatString = "#,##0.00";
+			properties.Add(bidProperty);
+			ChartHelper helper = new ChartHelper(properties, new Dictionary<string, string> { { "{ccy}", "USD" } });
+
+			Chart chart = MakeChart("Prices");
+			chart.Series["Bid"].YAxisType = AxisType.Secondary;
+			Chart template = MakeChart("Template");
+			template.ChartAreas[0].Name = "Default";
+			template.ChartAreas[0].BackColor = Color.Beige;
+			template.ChartAreas[0].AxisY.MajorGrid.Interval = 5;
+			template.Series.Add("Default");
+			template.Series["Ask"].Color = Color.Red;
+
+			helper.applyDefaultSettings(template, chart);
+			helper.applyPropertySettings(chart);
+			helper.applyDataDependentFormatting(chart, true, true);
+			ChartDefinition definition = new ChartDefinition();
+			definition.ChartAreaDefinitions.Add(new ChartAreaDefinition { Name = "default", ChartZoom = ChartZoomType.XAxis, XAxisViewMinSize = 7, XAxisViewMinSizeType = ChartMinSizeType.Days });
+			helper.applyChartDefinition(chart, definition);
+
+			ChartArea area = chart.ChartAreas[0];
+			Assert.Equal(Color.Beige, area.BackColor);
+			Assert.Equal(5, area.AxisY.MajorGrid.Interval);
+			Assert.Equal(Color.Red, chart.Series["Ask"].Color);
+			Assert.Equal("Bid in USD", chart.Series["Bid"].LegendText);
+			// the Bid axis reaches 5,000,000, so it is shown in millions; the Ask axis stays as it is
+			Assert.Equal("Bid price (USD) (M)", area.AxisY2.Title);
+			Assert.Equal("#,##0,,.00", area.AxisY2.LabelStyle.Format);
+			Assert.Equal("", area.AxisY.Title);
+			// the series have string X values, so they are not indexed
+			Assert.False(chart.Series["Bid"].XValueIndexed);
+			Assert.True(area.CursorX.UserEnabled);
+			Assert.False(area.CursorY.UserEnabled);
+			Assert.Equal(7, area.AxisX.View.MinSize);
+			Assert.Equal(DateTimeIntervalType.Days, area.AxisX.View.MinSizeType);
+		}
+	}
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using NSpring.Logging;
+using Sollavo.Import.DataFeed.Logging;
+using Sollavo.Util.Logging;
+using Xunit;
+
+namespace Enterprise.Tests.P005
+{
+	public class LoggingTests
+	{
+		/// <summary>The log a program hands to LogHelper (nothing in the repository implements IBaseLog).</summary>
+		sealed class RecordingLog : IBaseLog
+		{
+			public readonly List<string> Lines = new List<string>();
+			public void log(string message, string category, LogLevel level) { Lines.Add(level + " " + category + ": " + message); }
+			public void log(string message, LogLevel level) { Lines.Add(level + " " + message); }
+			public void log(Exception e) { Lines.Add("exception " + e.Message); }
+		}
+
+		[Fact]
+		public void LogHelper_HandsMessagesToItsLog_AndDropsThemWithoutOne()
+		{
+			IBaseLog previous = LogHelper.Log;
+			try
+			{
+				LogHelper.Log = null;
+				LogHelper.log("dropped", LogLevel.INFO);
+				// the debug path runs the SystemDebugLogger that LogHelper's static constructor opened
+				LogHelper.debug("debug text", "Tests");
+
+				RecordingLog log = new RecordingLog();
+				LogHelper.Log = log;
+				LogHelper.log("loaded", "Config", LogLevel.WARNING);
+				LogHelper.log("plain", LogLevel.DEBUG);
+				LogHelper.log(new InvalidOperationException("boom"));
+
+				Assert.Equal(new[] { "WARNING Config: loaded", "DEBUG plain", "exception boom" }, log.Lines);
+			}
+			finally
+			{
+				LogHelper.Log = previous;
+			}
+		}
+
+		[Fact]
+		public void LogConfig_ReadsItsLevelsFromLogConfigXml()
+		{
+			using (TempDir dir = new TempDir())
+			{
+				dir.Write("log_config.xml",
+					"<LogConfig><LogFileName>feed.txt</LogFileName>" +
+					"<LogDatabaseLevelDescription>warning</LogDatabaseLevelDescription>" +
+					"<LogReportLevelName>progress</LogReportLevelName><LogReportLevelPriority>45</LogReportLevelPriority>" +
+					"<LogAbortLevelName>halt</LogAbortLevelName><LogAbortLevelPriority>70</LogAbortLevelPriority>" +
+					"</LogConfig>");
+
+				LogConfig.initConfig(dir.Path);
+				LogConfig config = LogConfig.getInstance();
+
+				Assert.Equal("feed.txt", config.LogFileName);
+				Assert.Same(Level.Warning, config.LogDatabaseLevel);
+				Assert.Equal("PROGRESS", config.LogReportLevel.Name);
+				Assert.Equal(45, config.LogReportLevel.Priority);
+				Assert.Equal("HALT", config.LogAbortLevel.Name);
+				Assert.Equal(70, config.LogAbortLevel.Priority);
+				// a named level already known is reused rather than made again
+				Assert.Same(config.LogReportLevel, config.Clone().LogReportLevel);
+			}
+		}
+	}
+}
