@@ -38,6 +38,7 @@ namespace Sollavo.TalvelixClientCommon
         /// </summary>
         public enum ApiWebServiceProxyType
         {
+            None = 0,
             Default = 1,
             ForceNoProxy = 2,
             ManualHttpProxy = 3,
@@ -429,7 +430,8 @@ namespace Sollavo.TalvelixClientCommon
                         message.Contains("Server Unavailable") ||
                         message.Contains("Gateway Timeout") ||
                         message.Contains("The request failed with HTTP status 403: Forbidden") ||
-                        message.Contains("Unable to connect to the remote server"))
+                        message.Contains("Unable to connect to the remote server") ||
+                        message.Contains("ConnectFailure"))
                     {
                         // Example with two addresses: a failure on the first moves to the second,
                         // a failure there switches to the system proxy with the position equal to
@@ -616,6 +618,13 @@ namespace Sollavo.TalvelixClientCommon
 
                     NetworkCredential nc1 = new NetworkCredential(userName, password, domain);
                     proxyCache.Add(proxyUri, "NTLM", nc1);
+
+                    // Mono looks proxy credentials up under the address requested (the API url)
+                    // rather than the proxy's, so they are kept under that address too.
+                    Uri apiUri = new Uri(m_rtdLocalConfig.ApiUrl);
+                    proxyCache.Add(apiUri, "Basic", nc);
+                    proxyCache.Add(apiUri, "Digest", nc);
+                    proxyCache.Add(apiUri, "NTLM", nc1);
 
                     Proxy.Credentials = proxyCache;
 

@@ -492,11 +492,11 @@ namespace Sollavo.TalvelixAdminTool
         {
             this.BindingContext[dgvFeedItems.DataSource, dgvFeedItems.DataMember].SuspendBinding();
 
-            // The grid is bound to AddinConfig.Instance.FeedItems, so removing a row removes its
-            // FeedItem from that list. The change reaches the file only on Save.
+            // Each selected row's FeedItem is removed from AddinConfig.Instance.FeedItems, the
+            // grid's source, and the grid follows it. The change reaches the file only on Save.
             foreach (DataGridViewRow row in dgvFeedItems.SelectedRows)
             {
-                dgvFeedItems.Rows.Remove(row);
+                (dgvFeedItems.DataSource as BindingList<FeedItem>).Remove(row.DataBoundItem as FeedItem);
             }
 
             this.BindingContext[dgvFeedItems.DataSource, dgvFeedItems.DataMember].ResumeBinding();

@@ -10,13 +10,14 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using Sollavo.Util.BaseTypes;
-using Sollavo.Util.General;
 using Sollavo.TalvelixClientCommon;
 using Sollavo.TalvelixClientCommon.DataModel;
 using Sollavo.TalvelixApiCommon;
 using Sollavo.TalvelixApiCommon.DataModel;
 using Sollavo.Util.Properties;
 using Sollavo.TalvelixComAddin.Forms;
+using Excel = Microsoft.Office.Interop.Excel;
+using Office = Microsoft.Office.Core;
 namespace Sollavo.TalvelixComAddin
 {
     /// <summary>
@@ -185,10 +186,10 @@ namespace Sollavo.TalvelixComAddin
         {
             get
             {
-                // CodeBase is a file URI, so stripping the scheme gives a local path. The result
+                // CodeBase is a file URI; its local path is the add-in assembly. The result
                 // is the folder holding the add-in assembly.
                 string codeBase = Assembly.GetExecutingAssembly().CodeBase;
-                codeBase = codeBase.Replace("file:///", string.Empty);
+                codeBase = new Uri(codeBase).LocalPath;
 
                 FileInfo dllFile = new FileInfo(codeBase);
 
@@ -335,12 +336,12 @@ namespace Sollavo.TalvelixComAddin
 
                     if (app_sheet != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(app_sheet);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(app_sheet)) System.Runtime.InteropServices.Marshal.ReleaseComObject(app_sheet);
                     }
 
                     if (app_window != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(app_window);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(app_window)) System.Runtime.InteropServices.Marshal.ReleaseComObject(app_window);
                     }
                 }
 
@@ -379,12 +380,12 @@ namespace Sollavo.TalvelixComAddin
 
                     if (app_sheet != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(app_sheet);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(app_sheet)) System.Runtime.InteropServices.Marshal.ReleaseComObject(app_sheet);
                     }
 
                     if (app_window != null)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(app_window);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(app_window)) System.Runtime.InteropServices.Marshal.ReleaseComObject(app_window);
                     }
                 }
 
@@ -787,17 +788,17 @@ namespace Sollavo.TalvelixComAddin
                     {
                         if (initialSelection != null)
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(initialSelection);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(initialSelection)) System.Runtime.InteropServices.Marshal.ReleaseComObject(initialSelection);
                         }
 
                         if (activeSheet != null)
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(activeSheet);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(activeSheet)) System.Runtime.InteropServices.Marshal.ReleaseComObject(activeSheet);
                         }
 
                         if (activeWindow != null)
                         {
-                            System.Runtime.InteropServices.Marshal.ReleaseComObject(activeWindow);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(activeWindow)) System.Runtime.InteropServices.Marshal.ReleaseComObject(activeWindow);
                         }
                     }
                 }
@@ -1390,32 +1391,32 @@ namespace Sollavo.TalvelixComAddin
 
                 if (firstCellSelection != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(firstCellSelection);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(firstCellSelection)) System.Runtime.InteropServices.Marshal.ReleaseComObject(firstCellSelection);
                 }
 
                 if (lastCell != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(lastCell);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(lastCell)) System.Runtime.InteropServices.Marshal.ReleaseComObject(lastCell);
                 }
 
                 if (firstCell != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(firstCell);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(firstCell)) System.Runtime.InteropServices.Marshal.ReleaseComObject(firstCell);
                 }
 
                 if (lastFormulaCell != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(lastFormulaCell);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(lastFormulaCell)) System.Runtime.InteropServices.Marshal.ReleaseComObject(lastFormulaCell);
                 }
 
                 if (activeSheet != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(activeSheet);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(activeSheet)) System.Runtime.InteropServices.Marshal.ReleaseComObject(activeSheet);
                 }
 
                 if (activeWindow != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(activeWindow);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(activeWindow)) System.Runtime.InteropServices.Marshal.ReleaseComObject(activeWindow);
                 }
             }
 
@@ -2139,7 +2140,7 @@ namespace Sollavo.TalvelixComAddin
             {
                 if (xlSheets != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(xlSheets);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(xlSheets)) System.Runtime.InteropServices.Marshal.ReleaseComObject(xlSheets);
                     xlSheets = null;
                 }
 

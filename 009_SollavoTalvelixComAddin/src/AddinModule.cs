@@ -425,7 +425,7 @@ namespace Sollavo.TalvelixComAddin
                 if (workbook != null)
                 {
                     // This releases the RCW for the closing workbook obtained from the event args.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(workbook)) System.Runtime.InteropServices.Marshal.ReleaseComObject(workbook);
                 }
                 workbook = null;
                 AddinHelper.RestoreOriginalUICulture();
@@ -621,7 +621,7 @@ namespace Sollavo.TalvelixComAddin
                         intPtr = (IntPtr)hwnd;
                     }
                     // Only the window RCW is released. The application object is left alone.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(window);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(window)) System.Runtime.InteropServices.Marshal.ReleaseComObject(window);
                 }
             }
             return intPtr;

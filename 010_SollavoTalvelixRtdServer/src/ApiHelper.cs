@@ -663,12 +663,14 @@ namespace Sollavo.TalvelixRtdServer
             //initialise connection
             try
             {
+                // The user's preferences are local: they are read even when the server cannot be
+                // reached, so the offline notices can check for suppressed messages.
+                Sollavo.TalvelixClientCommon.DataModel.Preferences.initConfig();
                 // The connection and proxy are set up before RtdConfig.init, because that call can
                 // reach the server through this helper.
                 this.m_proxyHelper.InitialiseConnection(RtdLocalConfig.Instance.ApiUrl);
 
                 this.m_rtdConfigInitialised = RtdConfig.init(this);
-                Sollavo.TalvelixClientCommon.DataModel.Preferences.initConfig();
                 m_client.EnableHttpCompression = this.HttpCompressionEnabled;
 
             }

@@ -20,7 +20,7 @@ using Timer = System.Threading.Timer;
 
 namespace Sollavo.TalvelixRtdServer
 {
-    [ComVisible(true), Guid("5D861C57-D326-441E-9D97-4DCE88B6A175"), ProgId("ZentaVik")]
+    [ComVisible(true), Guid("5D861C57-D326-441E-9D97-4DCE88B6A175"), ProgId("CalderaRtdServer")]
     public class RtdServer : IRtdServer
     {
         #region Constants
@@ -1108,9 +1108,9 @@ namespace Sollavo.TalvelixRtdServer
             TopicList processedTopics = new TopicList();
 
             if (isRefresh)
-                query.Type = QueryType.LATEST;
+                query.Type = QueryType.Refresh;
             else
-                query.Type = QueryType.STANDARD;
+                query.Type = QueryType.Data;
 
             RtdLogging.LogMessage(Logger, Level.Info, "QUERY:  [{0}] {3} items, [{1}|{2}])", query.ID, query.MethodName, query.Type, query.Items.Count);
 

@@ -164,12 +164,10 @@ namespace Welmedex.RenmeTo
 
             try
             {
-                Type rtdServerType = Type.GetTypeFromProgID(rtdProgID);
-                var rtdServer = Activator.CreateInstance(rtdServerType);
+                var rtdServer = Microsoft.VisualBasic.Interaction.CreateObject(rtdProgID);
                 Log(Level.Debug, "RTD", "rtdServer = {0}", rtdServer.ToString());
   
-                Type rtdUpdateEventType = Type.GetTypeFromProgID(rtdUpdateEventProgID);
-                var rtdUpdateEvent = Activator.CreateInstance(rtdUpdateEventType);
+                var rtdUpdateEvent = Microsoft.VisualBasic.Interaction.CreateObject(rtdUpdateEventProgID);
                 Log(Level.Debug, "RTD", "updateEvent = {0}", rtdUpdateEvent.ToString());
 
                 object[] serverStartArgs = new object[] { rtdUpdateEvent };
@@ -309,7 +307,7 @@ namespace Welmedex.RenmeTo
 
             // Late binding lets the test run without a compile-time reference to the server's
             // interface.
-            object result = server.GetType().InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public, null, server, parameters);
+            object result = server.GetType().InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, server, parameters);
 
             if (valueName != null)
             {

@@ -223,7 +223,12 @@ namespace Sollavo.TalvelixClientCommon.Controls
 			/// <summary>
 			/// Request for Support before a particular event has occured
 			/// </summary>
-			Enquiry
+			Enquiry,
+
+			/// <summary>
+			/// General support request, the same as an enquiry
+			/// </summary>
+			General = Enquiry
 		}
 
 		#endregion

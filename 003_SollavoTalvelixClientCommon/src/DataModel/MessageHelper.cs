@@ -17,7 +17,14 @@ namespace Sollavo.TalvelixClientCommon.DataModel
             LogoutSuccess,
             NewVersionModification,
             Offline,
-            Online
+            Online,
+            // Names used by the RTD server for the same stored IDs.
+            LoginSuccessful = LoginSuccess,
+            LoginAlreadyLoggedIn = CurrentlyLoggedIn,
+            LogoutSuccessful = LogoutSuccess,
+            VersionChange = NewVersionModification,
+            OffLineReminder = Offline,
+            ConnectionRestored = Online
         }
 
         /// <summary>

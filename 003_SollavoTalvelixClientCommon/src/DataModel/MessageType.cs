@@ -10,5 +10,7 @@ namespace Sollavo.TalvelixClientCommon.DataModel
         FAIL = 3,
         ERROR = 4,
         SUCCESS = 5,
+        General = INFO,
+        Error = ERROR,
     }
 }

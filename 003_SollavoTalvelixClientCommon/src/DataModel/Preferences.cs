@@ -38,7 +38,7 @@ namespace Sollavo.TalvelixClientCommon.DataModel
         /// fails to load. In that case the defaults overwrite the file, which also replaces an
         /// unreadable file.
         /// </summary>
-        public static void initConfig(string addinConfigMailServer)
+        public static void initConfig(string addinConfigMailServer = null)
         {
             string userDir = StoragePath;
             bool loaded = false;

@@ -76,9 +76,9 @@ namespace Sollavo.TalvelixClientCommon.DataModel
         /// <summary>
         /// The getter lists only permissions set to true, so entries set to false never show up
         /// here. The setter replaces the whole map and, unlike the flag setters, does not save the
-        /// file.
+        /// file. An array, so that reading the file assigns the saved permissions through the setter.
         /// </summary>
-        public List<string> Permissions
+        public string[] Permissions
         {
             get
             {
@@ -90,7 +90,7 @@ namespace Sollavo.TalvelixClientCommon.DataModel
                         permissionTypes.Add(permissionType);
                     }
                 }
-                return permissionTypes;
+                return permissionTypes.ToArray();
             }
             set
             {
@@ -215,7 +215,12 @@ namespace Sollavo.TalvelixClientCommon.DataModel
                 if (!(String.IsNullOrEmpty(fileName))
                     && File.Exists(fileName))
                 {
-                    return ObjectXmlSerializationHelper<SharedData>.load(fileName, SerializedFormat.Document);
+                    // Opened so that the RTD server can still write the file meanwhile: a write refused while the
+                    // file is read would be lost (under Mono the refused write also empties the file).
+                    using (StreamReader reader = new StreamReader(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    {
+                        return ObjectXmlSerializationHelper<SharedData>.loadFromString(reader.ReadToEnd());
+                    }
                 }
             }
             catch { }

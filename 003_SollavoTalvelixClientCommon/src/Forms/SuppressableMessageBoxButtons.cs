@@ -8,5 +8,9 @@ namespace Sollavo.TalvelixClientCommon.Forms
         OK,
         OKCancel,
         YesNo = 4,
+        /// <summary>
+        /// No choice asked for: shown like OK.
+        /// </summary>
+        None = OK,
     }
 }

@@ -19,6 +19,7 @@ namespace Sollavo.TalvelixComAddin.Controls
     using Sollavo.TalvelixComAddin.DataModel;
     using Sollavo.TalvelixComAddin.Forms;
     using Sollavo.Util.BaseTypes;
+    using Excel = Microsoft.Office.Interop.Excel;
 
     public class ActionPane : ADXExcelTaskPane
     {
@@ -2390,7 +2391,7 @@ namespace Sollavo.TalvelixComAddin.Controls
             this.tvFields.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.tvFields.ApplicableType = Sollavo.TalvelixApiCommon.InstrumentType.Any;
+            this.tvFields.ApplicableType = Sollavo.TalvelixComAddin.Controls.InstrumentType.Any;
             this.tvFields.BackColor = System.Drawing.Color.Transparent;
             this.tvFields.Location = new System.Drawing.Point(59, 3);
             this.tvFields.Name = "tvFields";

@@ -1,3 +1,4 @@
+using Sollavo.TalvelixComAddin.Forms;
 namespace Sollavo.TalvelixComAddin.Controls
 {
     partial class CollapsiblePanel

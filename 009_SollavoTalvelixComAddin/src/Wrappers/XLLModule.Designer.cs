@@ -757,7 +757,7 @@ namespace Sollavo.TalvelixComAddin.Wrappers {
             static CultureInfo m_cultureUS;
             static Type m_worksheetFunctionType;
             static RtdLogging m_logging;
-            static BindingFlags m_bindingFlags = BindingFlags.Instance | BindingFlags.InvokeMethod;
+            static BindingFlags m_bindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.InvokeMethod;
 
             #endregion
 

@@ -11,7 +11,6 @@ namespace Sollavo.TalvelixComAddin.Wrappers {
     /// <summary>
     /// XLL Module of the TalvelixWrappers Add-in Express AddIn
     /// </summary>
-    [ComVisible(true)]
     public partial class XLLModule
         : ADXXLLModule    
     {

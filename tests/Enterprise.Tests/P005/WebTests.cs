@@ -1,16 +1,18 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using Microsoft.CSharp;
-using System.CodeDom.Compiler;
+using System.Web;
+using System.Web.Mail;
+using System.Web.Services;
+using System.Web.Services.Protocols;
+using System.Web.UI;
 using Sollavo.Util.Configuration;
+using Sollavo.Util.ServiceClient;
 using Sollavo.Util.Web;
 using Sollavo.Util.Web.AutoProxy;
 using Xunit;
@@ -52,23 +54,20 @@ namespace Enterprise.Tests.P005
 			}
 		}
 
-		const string ECHO_CLIENT = @"using System.Web.Services; using System.Web.Services.Protocols;
-			[WebServiceBinding(Name = ""Echo"", Namespace = ""urn:p005"")]
-			public class EchoClient : Sollavo.Util.ServiceClient.ProxyClientBase {
-				public EchoClient(Sollavo.Util.Configuration.UrlConfig config) : base(config, ""Echo.asmx"") { }
-				[SoapDocumentMethod(""urn:p005/Echo"", RequestNamespace = ""urn:p005"", ResponseNamespace = ""urn:p005"")]
-				public string Echo(string text) { return (string)Invoke(""Echo"", new object[] { text })[0]; }
-			}";
+		/// <summary>A proxy as wsdl.exe generates it, on ProxyClientBase.</summary>
+		[WebServiceBinding(Name = "Echo", Namespace = "urn:p005")]
+		public class EchoClient : ProxyClientBase
+		{
+			public EchoClient(UrlConfig config) : base(config, "Echo.asmx") { }
 
-		/// <summary>
-		/// A generated SOAP proxy derives from ProxyClientBase; the test project has no System.Web.Services
-		/// reference, so the proxy is compiled at run time.
-		/// </summary>
+			[SoapDocumentMethod("urn:p005/Echo", RequestNamespace = "urn:p005", ResponseNamespace = "urn:p005")]
+			public string Echo(string text) { return (string)Invoke("Echo", new object[] { text })[0]; }
+		}
+
 		[Fact]
 		public void SoapProxyCallsTheConfiguredService()
 		{
 			string seenPath = null, seenAction = null, seenBody = null;
-			using (TempDir dir = new TempDir())
 			using (LoopbackHttp server = new LoopbackHttp(c =>
 			{
 				seenPath = c.Request.Url.AbsolutePath;
@@ -78,13 +77,9 @@ namespace Enterprise.Tests.P005
 					+ "<EchoResponse xmlns='urn:p005'><EchoResult>pong</EchoResult></EchoResponse></soap:Body></soap:Envelope>");
 			}))
 			{
-				CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Xml.dll", "System.Web.Services.dll", typeof(UrlConfig).Assembly.Location },
-					Path.Combine(dir.Path, "EchoClient.dll")) { TempFiles = new TempFileCollection(dir.Path) };
-				CompilerResults compiled = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, ECHO_CLIENT);
-				Assert.False(compiled.Errors.HasErrors);
-				dynamic client = Activator.CreateInstance(compiled.CompiledAssembly.GetType("EchoClient"), new UrlConfig(server.Url + "svc/"));
-				Assert.Equal(240000, (int)client.Timeout);
-				Assert.Equal("pong", (string)client.Echo("ping"));
+				EchoClient client = new EchoClient(new UrlConfig(server.Url + "svc/"));
+				Assert.Equal(240000, client.Timeout);
+				Assert.Equal("pong", client.Echo("ping"));
 				Assert.Equal("/svc/Echo.asmx", seenPath);
 				Assert.Equal("\"urn:p005/Echo\"", seenAction);
 				Assert.Contains("<text>ping</text>", seenBody);
@@ -92,8 +87,9 @@ namespace Enterprise.Tests.P005
 		}
 
 		/// <summary>
-		/// System.Web.Mail always talks to port 25, so the sink listens on 127.0.0.1:25 (this needs root
-		/// or CAP_NET_BIND_SERVICE, which the CI container has).
+		/// System.Web.Mail talks to port 25 unless the message's CDO "smtpserverport" field says otherwise
+		/// (SmtpServer is a bare host name), and Email builds its MailMessage itself, so the sink listens on
+		/// 127.0.0.1:25 (this needs root or CAP_NET_BIND_SERVICE, which the CI container has).
 		/// </summary>
 		[Fact]
 		public void EmailIsSentThroughSmtp()
@@ -136,12 +132,9 @@ namespace Enterprise.Tests.P005
 			try
 			{
 				Assert.True(Email.sendEmail("to@example.invalid", "from@example.invalid", null, null, "Plain subject", "plain body", "127.0.0.1"));
-				// the test project has no System.Web reference, so the MailFormat overloads go through reflection
-				MethodInfo[] overloads = typeof(Email).GetMethods().Where(m => m.Name == "sendEmail").OrderBy(m => m.GetParameters().Length).ToArray();
-				Type mailFormat = overloads[1].GetParameters()[7].ParameterType;
-				Assert.True((bool)overloads[1].Invoke(null, new object[] { "to@example.invalid", "from@example.invalid", null, null, "Html subject", "<b>html</b>", "127.0.0.1", Enum.Parse(mailFormat, "Html"), true }));
-				Assert.False((bool)overloads[2].Invoke(null, new object[] { "to@example.invalid", "from@example.invalid", null, null, "Bad", "x", "127.0.0.1", Enum.Parse(mailFormat, "Text"), false,
-					new ArrayList { "/nonexistent/attachment.txt" } }));
+				Assert.True(Email.sendEmail("to@example.invalid", "from@example.invalid", null, null, "Html subject", "<b>html</b>", "127.0.0.1", MailFormat.Html, true));
+				Assert.False(Email.sendEmail("to@example.invalid", "from@example.invalid", null, null, "Bad", "x", "127.0.0.1", MailFormat.Text, false,
+					new ArrayList { "/nonexistent/attachment.txt" }));
 			}
 			finally
 			{
@@ -155,6 +148,47 @@ namespace Enterprise.Tests.P005
 
 			Assert.True(Email.isEmailSyntaxValid("first.last@mail.example.com"));
 			Assert.False(Email.isEmailSyntaxValid("not an address"));
+		}
+
+		/// <summary>A page that reads the sign-in mode its request carries, then sets the one given.</summary>
+		class ModePage : Page
+		{
+			public AuthenticationMode? Set;
+			public AuthenticationMode Read;
+
+			protected override void OnLoad(EventArgs e)
+			{
+				base.OnLoad(e);
+				Read = AuthenticationHelper.GetAuthenticationMode(this);
+				if (Set.HasValue) AuthenticationHelper.SetAuthenticationModeCookie(this, Set.Value);
+			}
+
+			public HttpResponse Serve(params HttpCookie[] cookies)
+			{
+				HttpRequest request = new HttpRequest("page.aspx", "http://127.0.0.1/page.aspx", "");
+				foreach (HttpCookie cookie in cookies) request.Cookies.Add(cookie);
+				HttpResponse response = new HttpResponse(new StringWriter());
+				ProcessRequest(new HttpContext(request, response));
+				return response;
+			}
+		}
+
+		[Fact]
+		public void AuthenticationModeTravelsInACookie()
+		{
+			ModePage first = new ModePage { Set = AuthenticationMode.SF };
+			HttpCookie cookie = first.Serve().Cookies["AuthenticationMode"];
+			Assert.Equal(AuthenticationMode.WELMEDEX_AS, first.Read);
+			Assert.Equal("SF", cookie.Value);
+
+			ModePage next = new ModePage();
+			next.Serve(new HttpCookie(cookie.Name, cookie.Value));
+			Assert.Equal(AuthenticationMode.SF, next.Read);
+			// the value is parsed case-sensitively; one that is no member name falls back
+			ModePage wrong = new ModePage();
+			wrong.Serve(new HttpCookie("AuthenticationMode", "sf"));
+			Assert.Equal(AuthenticationMode.WELMEDEX_AS, wrong.Read);
+			Assert.Equal(AuthenticationMode.WELMEDEX_AS, AuthenticationHelper.GetAuthenticationMode(null));
 		}
 
 		[Fact]

@@ -1,0 +1,5 @@
+// Stand-in for Add-in Express (plain stand-in written from the calls of the Excel add-in, 009): not the real library.
+namespace AddinExpress.MSO
+{
+    public delegate void ADXClick_EventHandler(object sender);
+}

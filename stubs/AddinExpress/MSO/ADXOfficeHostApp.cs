@@ -1,0 +1,12 @@
+// Stand-in for Add-in Express (plain stand-in written from the calls of the Excel add-in, 009): not the real library.
+namespace AddinExpress.MSO
+{
+    /// <summary>The Office applications an add-in supports.</summary>
+    public enum ADXOfficeHostApp
+    {
+        ohaExcel = 1,
+        ohaWord = 2,
+        ohaOutlook = 4,
+        ohaPowerPoint = 8
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Add-in Express (plain stand-in written from the calls of the Excel add-in, 009): not the real library.
+namespace AddinExpress.XL
+{
+    using System;
+
+    public class ADXBeforeTaskPaneShowEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,18 @@
+// Excel stand-in, add-in part (h009): Extensibility.IDTExtensibility2, the interface through which Office connects a COM add-in.
+using System;
+
+namespace Extensibility
+{
+    public interface IDTExtensibility2
+    {
+        void OnConnection(object Application, ext_ConnectMode ConnectMode, object AddInInst, ref Array custom);
+
+        void OnDisconnection(ext_DisconnectMode RemoveMode, ref Array custom);
+
+        void OnAddInsUpdate(ref Array custom);
+
+        void OnStartupComplete(ref Array custom);
+
+        void OnBeginShutdown(ref Array custom);
+    }
+}

@@ -1,0 +1,8 @@
+// Excel stand-in: Microsoft.Office.Interop.Excel.Application, the application object with its events.
+namespace Microsoft.Office.Interop.Excel
+{
+    public partial interface Application : _Application
+    {
+        event AppEvents_SheetCalculateEventHandler SheetCalculate;
+    }
+}

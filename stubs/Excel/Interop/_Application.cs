@@ -1,0 +1,18 @@
+// Excel stand-in: Microsoft.Office.Interop.Excel._Application, the Excel application object.
+namespace Microsoft.Office.Interop.Excel
+{
+    public partial interface _Application
+    {
+        Workbooks Workbooks { get; }
+
+        Workbook ActiveWorkbook { get; }
+
+        object ActiveSheet { get; }
+
+        WorksheetFunction WorksheetFunction { get; }
+
+        void Calculate();
+
+        void Quit();
+    }
+}

@@ -1,0 +1,286 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Office.Interop.Excel;
+using Sollavo.TalvelixApiCommon;
+using Sollavo.TalvelixApiCommon.DataModel;
+using Sollavo.TalvelixClientCommon.DataModel;
+using Sollavo.TalvelixComAddin;
+using Sollavo.TalvelixComAddin.Controls;
+using Sollavo.TalvelixComAddin.DataModel;
+using Sollavo.TalvelixComAddin.Forms;
+using Xunit;
+using StatusBar = Sollavo.TalvelixComAddin.Controls.StatusBar;
+using Helper = Sollavo.TalvelixComAddin.AddinHelper;
+
+namespace Enterprise.Tests.P009
+{
+	/// <summary>
+	/// The jobs of the Excel add-in (009) in the Excel stand-in, driven through the add-in's own pane, buttons and
+	/// worksheet functions, against the API server stand-in.
+	/// </summary>
+	[Collection("P009")]
+	public class AddinTests
+	{
+		private readonly ExcelAddinHost m_host;
+
+		public AddinTests(ExcelAddinHost host)
+		{
+			m_host = host;
+		}
+
+		private ActionPane Pane
+		{
+			get { return m_host.Pane; }
+		}
+
+		private T Control<T>(string name)
+		{
+			return m_host.Ui(() => ExcelAddinHost.Field<T>(Pane, name));
+		}
+
+		private void ensureLoggedIn()
+		{
+			if (!m_host.Ui(() => Helper.IsLoggedIn && ExcelAddinHost.Field<ComboBox>(Pane, "cmbFunctions").Items.Count > 0))
+			{
+				m_host.Login();
+			}
+		}
+
+		private void select(string address)
+		{
+			m_host.Ui(() => ((Worksheet)m_host.App.ActiveSheet).get_Range(address, Type.Missing).Select());
+		}
+
+		private string formula(string address)
+		{
+			return m_host.Ui(() => (string)((Worksheet)m_host.App.ActiveSheet).get_Range(address, Type.Missing).Formula);
+		}
+
+		private ToolStripItem hostButton(string toolTip)
+		{
+			return m_host.Ui(() => m_host.Window.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).First(i => i.ToolTipText == toolTip));
+		}
+
+		[Fact]
+		public void Addin_loads_and_its_command_bar_and_ribbon_buttons_show_and_hide_the_pane()
+		{
+			ActionPane pane = Pane;
+			Assert.NotNull(pane);
+			Assert.Same(m_host.Window, m_host.Ui(() => pane.Parent.Parent));
+			Assert.Equal("Caldera Toolkit", m_host.Ui(() => pane.Text));
+			Assert.Single(AddinConfig.Instance.FeedItems);
+			ToolStripItem commandBarButton = hostButton("Show/hide the Caldera Toolkit panel");
+			ToolStripItem ribbonButton = m_host.Ui(() => m_host.Window.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).First(i => i.Text == "Show Panel"));
+			bool visible = m_host.Ui(() => pane.Visible);
+
+			m_host.Ui(() => ribbonButton.PerformClick());
+			Assert.Equal(!visible, m_host.Ui(() => pane.Visible));
+			Assert.Equal(!visible, Preferences.getInstance().PaneVisible);
+
+			m_host.Ui(() => commandBarButton.PerformClick());
+			Assert.Equal(visible, m_host.Ui(() => pane.Visible));
+			Assert.Equal(visible, Preferences.getInstance().PaneVisible);
+			Assert.True(m_host.WaitUntil(() => ((ToolStripButton)ribbonButton).Checked == visible));
+
+			if (!visible)
+			{
+				m_host.Ui(() => ribbonButton.PerformClick());
+			}
+		}
+
+		[Fact]
+		public void Login_fills_the_sources_fields_and_identifier_types_and_logout_clears_them()
+		{
+			ensureLoggedIn();
+			Assert.Contains("Group Data", m_host.Ui(() => ExcelAddinHost.Field<ComboBox>(Pane, "cmbFunctions").Text));
+			Assert.Contains("Logged in as demo", m_host.Ui(() => describe(ExcelAddinHost.Field<StatusBar>(Pane, "pnlStatus"))));
+			Assert.Equal(new[] { "Instrument", "Search" }, m_host.Ui(() => ExcelAddinHost.Field<TreeViewEx>(Pane, "tvFields").Tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+
+			m_host.Ui(() => Helper.Logout());
+			m_host.Ui(() => ExcelAddinHost.Field<StatusBar>(Pane, "pnlStatus").UpdateStatus());
+			Assert.True(m_host.WaitUntil(() => !Helper.IsLoggedIn));
+			Assert.Contains("Not logged in", m_host.Ui(() => describe(ExcelAddinHost.Field<StatusBar>(Pane, "pnlStatus"))));
+			Assert.Equal(0, m_host.Ui(() => ExcelAddinHost.Field<TreeViewEx>(Pane, "tvFields").Tree.Nodes.Count));
+
+			m_host.Login();
+		}
+
+		[Fact]
+		public void Get_Results_writes_a_formula_per_field_at_the_active_cell_and_the_cells_show_the_values()
+		{
+			ensureLoggedIn();
+			select("C5");
+			m_host.Ui(() =>
+			{
+				ExcelAddinHost.Field<CollapsiblePanel>(Pane, "pnlAdvancedOptions").radLatestDate.Checked = true;
+				TreeViewEx tree = ExcelAddinHost.Field<TreeViewEx>(Pane, "tvFields");
+				tree.Find("Instrument", "InstrumentName", true).Checked = true;
+				tree.Find("Instrument", "Price", true).Checked = true;
+				ExcelAddinHost.Field<ComboIdentifierControl>(Pane, "ctlInstrumentId").Identifier = "MSFT";
+			});
+			// the pane enables Get Results on its next idle pass
+			Assert.True(m_host.WaitUntil(() => ExcelAddinHost.Field<SplitButton>(Pane, "btnCalculate").Enabled));
+			m_host.Ui(() => ExcelAddinHost.Field<SplitButton>(Pane, "btnCalculate").PerformClick());
+
+			Assert.Equal("=dxg(\"ANY=MSFT\",\"InstrumentName\")", formula("C5"));
+			Assert.Equal("=dxg(\"ANY=MSFT\",\"Price\")", formula("D5"));
+			Assert.True(m_host.WaitUntil(() => m_host.CellText("C5") == "Microsoft Corp"), m_host.CellText("C5"));
+			double price;
+			Assert.True(m_host.WaitUntil(() => double.TryParse(m_host.CellText("D5"), out price)), m_host.CellText("D5"));
+		}
+
+		[Fact]
+		public void Selecting_a_cell_with_a_dx_formula_loads_it_into_the_pane()
+		{
+			ensureLoggedIn();
+			m_host.Ui(() => { ((Worksheet)m_host.App.ActiveSheet).get_Range("F2", Type.Missing).Formula = "=dxg(\"ISIN=US5949181045\",\"Volume\")"; });
+			select("F2");
+
+			Assert.Equal("ISIN=US5949181045", Control<ComboIdentifierControl>("ctlInstrumentId").Identifier);
+			Assert.Equal("Volume", m_host.Ui(() => ExcelAddinHost.Field<TreeViewEx>(Pane, "tvFields").SelectedNode.FieldName));
+		}
+
+		[Fact]
+		public void Every_worksheet_function_gives_the_server_value_or_its_own_result()
+		{
+			ensureLoggedIn();
+			Func<string, object> evaluate = f => m_host.Ui(() => m_host.App.Evaluate(f));
+			Assert.Equal("demo", evaluate("=dxsi(\"UserName\")"));
+			Assert.Equal(new DateTime(2020, 1, 31).ToOADate(), evaluate("=dxsi(\"LatestDataDate\")"));
+			Assert.Equal("fallback", evaluate("=dxIfError(\"#DX: NOT FOUND#\",\"fallback\")"));
+			Assert.Equal("kept", evaluate("=dxIfError(\"kept\",\"fallback\")"));
+			Assert.Equal("none", evaluate("=dxIfNoData(\"#DX: NO DATA#\",\"none\")"));
+			Assert.Equal("msg", evaluate("=dxIfMessage(\"#DX: PENDING#\",\"msg\")"));
+
+			string[] cells = { "=dx(\"ANY=MSFT\",\"Group.Instrument.InstrumentName\")", "=dxg(\"ANY=MSFT\",\"InstrumentName\")",
+				"=dxsf(\"ANY=MSFT\",\"InstrumentName\")", "=dxd(\"ANY=MSFT\",\"InstrumentName\",,,,\"GroupData\")",
+				"=dxim(\"ANY=MSFT\",\"InstrumentName\")", "=dxc(\"ANY=MSFT\",\"InstrumentName\")", "=dxcv(\"ANY=MSFT\",\"InstrumentName\")",
+				"=dxx(\"EUR\")", "=dxp(\"ANY=MSFT\",\"InstrumentName\")", "=dxap(\"ACCOUNT=1\",\"InstrumentName\")",
+				"=dxi(\"ANY=MSFT\",\"InstrumentName\")", "=dxpn(\"ANY=MSFT\",\"InstrumentName\")", "=dxrefresh()" };
+			m_host.Ui(() =>
+			{
+				for (int i = 0; i < cells.Length; i++)
+				{
+					((Worksheet)m_host.App.ActiveSheet).get_Range("H" + (i + 1), Type.Missing).Formula = cells[i];
+				}
+			});
+			Assert.True(m_host.WaitUntil(() => Enumerable.Range(1, 4).All(i => m_host.CellText("H" + i) == "Microsoft Corp")),
+				string.Join("|", Enumerable.Range(1, cells.Length).Select(i => m_host.CellText("H" + i))));
+			Assert.True(m_host.WaitUntil(() => Enumerable.Range(5, cells.Length - 4).All(i => m_host.CellText("H" + i).Length > 0 && !m_host.CellText("H" + i).Contains("PENDING")
+				&& !m_host.CellText("H" + i).StartsWith("#VALUE") && !m_host.CellText("H" + i).StartsWith("#NAME"))),
+				string.Join("|", Enumerable.Range(1, cells.Length).Select(i => m_host.CellText("H" + i))));
+
+			evaluate("=dxlogout()");
+			Assert.True(m_host.WaitUntil(() => { ExcelAddinHost.Field<StatusBar>(Pane, "pnlStatus").UpdateStatus(); return !Helper.IsLoggedIn; }));
+			evaluate("=dxlogin()");
+			Assert.True(m_host.WaitUntil(() => { ExcelAddinHost.Field<StatusBar>(Pane, "pnlStatus").UpdateStatus(); return Helper.IsLoggedIn; }));
+		}
+
+		[Fact]
+		public void News_lists_the_feed_newest_first_and_renders_the_item_through_the_templates()
+		{
+			DataGridView news = Control<DataGridView>("dgNewsItems");
+			m_host.Ui(() => ExcelAddinHost.Call(Pane, "InitialiseNews"));
+
+			Assert.Equal(new[] { "New fields in the Caldera Toolkit", "Securities finance volumes steady", "Maintenance window" },
+				m_host.Ui(() => news.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).ToArray()));
+			RssItem item = m_host.Ui(() => (RssItem)news.Rows[0].Tag);
+			string html = RssReader.CreateHtmlItem(item, m_host.Ui(() => ExcelAddinHost.Field<string>(Pane, "m_rssTemplateText")), m_host.Ui(() => ExcelAddinHost.Field<string>(Pane, "m_rssItemPrefix")));
+			Assert.Contains("<a href=\"http://127.0.0.1/news/2\"", html);
+			Assert.Contains("New fields in the Caldera Toolkit", html);
+			Assert.Contains("Two new utilisation fields are available.", html);
+			Assert.DoesNotContain("$", html);
+		}
+
+		[Fact]
+		public void RaiseError_shows_the_message_box_or_the_email_form_as_the_preferences_ask()
+		{
+			bool advanced = Preferences.getInstance().UseAdvancedEmail;
+			try
+			{
+				Preferences.getInstance().UseAdvancedEmail = false;
+				m_host.Ui(() => Helper.RaiseError(new InvalidOperationException("first failure")));
+				Assert.True(m_host.SawDialog("first failure"), string.Join("|", m_host.Dialogs));
+
+				Preferences.getInstance().UseAdvancedEmail = true;
+				m_host.Ui(() => Helper.RaiseError(new InvalidOperationException("second failure")));
+				Assert.Contains(m_host.Dialogs, d => d.StartsWith("EmailForm:"));
+			}
+			finally
+			{
+				Preferences.getInstance().UseAdvancedEmail = advanced;
+			}
+		}
+
+		[Fact]
+		public void Instrument_search_writes_the_ranked_search_formulas_in_the_hidden_workbook_and_ends()
+		{
+			ensureLoggedIn();
+			m_host.Ui(() =>
+			{
+				ExcelAddinHost.Field<TextBox>(Pane, "txtSearchValue").Text = "MSFT";
+				ExcelAddinHost.Call(Pane, "btnSearch_Click", null, EventArgs.Empty);
+			});
+
+			Assert.Equal("=dxg(\"ANY=MSFT;Rank=1;InstrumentType=Any\",\"Search.DXLID\")", m_host.Ui(() => (string)((Range)Helper.SearchSheet.Cells[1, 10]).Formula));
+			Assert.Equal("=dxg(J1,\"InstrumentName\")", m_host.Ui(() => (string)((Range)Helper.SearchSheet.Cells[1, 2]).Formula));
+			Assert.True(m_host.WaitUntil(() => !ExcelAddinHost.Field<bool>(Pane, "m_searching"), 30000));
+			Assert.Equal(new[] { "Book1", "TALVELIX_HiddenBook" }, m_host.Ui(() => m_host.App.Workbooks.Cast<Workbook>().Select(w => w.Title ?? w.Name).ToArray()));
+			Assert.Equal("Book1", m_host.Ui(() => m_host.App.ActiveWorkbook.Name));
+		}
+
+		[Fact]
+		public void Define_dialog_builds_the_identifier_from_its_rows_and_cell_references()
+		{
+			ensureLoggedIn();
+			ApiDataDefinition search = FieldConfig.getInstance(false).MethodDefinitions.findDataDefinitionSet("GroupData").findDataDefinitionByNamespace("Search");
+			m_host.Ui(() =>
+			{
+				using (GenericDataIdentifierForm form = new GenericDataIdentifierForm(null, search, "TICKER=MSFT", false))
+				{
+					Assert.Equal("INSTRUMENTTYPE=Any;TICKER=MSFT", form.IdentifierResult);
+
+					TextIdentifierControl ticker = form.Controls.OfType<TextIdentifierControl>().First(c => c.Text == "MSFT");
+					ticker.Text = "=B3";
+					Assert.Equal("\"INSTRUMENTTYPE=Any;TICKER=\"&B3", form.IdentifierResult);
+				}
+			});
+		}
+
+		[Fact]
+		public void Formula_parameters_write_literals_quoted_and_references_as_expressions_and_read_them_back()
+		{
+			TalvelixFormulaParams written = new TalvelixFormulaParams();
+			written.WrapperName = "dxg";
+			written.Identifier = new TalvelixFormulaParam("\"ANY=\"&A1", false);
+			written.InstrumentType = new TalvelixFormulaParam("Equity", true);
+			written.Field = new TalvelixFormulaParam("Price", true);
+			written.Modifier = new TalvelixFormulaParam("Say \"hi\"", true);
+			Assert.Equal("=dxg(\"ANY=\"&A1&\";InstrumentType=Equity\",\"Price\",,\"Say \"\"hi\"\"\")", written.ToString());
+
+			TalvelixFormulaParams read = TalvelixFormulaParams.FromString(written.ToString());
+			Assert.Equal("ANY", read.InstrumentIdType.Value);
+			Assert.Equal("A1", read.InstrumentId.Value);
+			Assert.False(read.InstrumentId.IsLiteral);
+			Assert.Equal("Equity", read.InstrumentType.Value);
+			Assert.Equal("Say \"hi\"", read.Modifier.Value);
+			Assert.Null(read.StartDate);
+
+			TalvelixFormulaParams rates = TalvelixFormulaParams.FromString("=dxx(\"EUR\",,B2,\"x\")");
+			Assert.Equal("B2", rates.StartDate.Value);
+			Assert.Null(rates.Modifier);
+			Assert.Null(TalvelixFormulaParams.FromString("=SUM(A1:A2)"));
+
+			TalvelixFormulaParams data = new TalvelixFormulaParams { WrapperName = "dxd", SourceName = "GroupData", Identifier = new TalvelixFormulaParam("ANY=MSFT", true), Field = new TalvelixFormulaParam("Price", true) };
+			Assert.Equal("=dxd(\"ANY=MSFT\",\"Price\",,,,\"GroupData\")", data.ToString());
+			Assert.True(TalvelixFormulaParams.IsExcelReference("'My Sheet'!$B$2"));
+			Assert.False(TalvelixFormulaParams.TextBoxValueIsLiteral("\"ANY=\"&A1"));
+		}
+
+		private static string describe(Control control)
+		{
+			return string.Join(" ", new[] { control.Text }.Concat(control.Controls.Cast<Control>().Where(c => c.Visible).Select(describe)).Where(t => !string.IsNullOrEmpty(t)));
+		}
+	}
+}
