@@ -65,7 +65,7 @@ namespace Enterprise.Tests.P001
 				File.WriteAllText(main, File.ReadAllText(main).Replace("<ReloadDelay>0</ReloadDelay>",
 					"<ReloadDelay>0</ReloadDelay><MergeElement name=\"MethodDefinitions\" key=\"method\" /><MergeFile name=\"extra_methods.xml\" />"));
 				File.WriteAllText(Path.Combine(server.DataDir, "extra_methods.xml"),
-					"<FieldConfig><MethodDefinitions><MethodDefinition method=\"Rates\" namespace=\"Rates\" clientType=\"INTERNAL\" hidden=\"true\">" +
+					"<FieldConfig><MethodDefinitions><MethodDefinition method=\"Indices\" namespace=\"Indices\" clientType=\"INTERNAL\" hidden=\"true\">" +
 					"<DataDefinition dataType=\"RATE\" namespace=\"Rate\" maxRank=\"5\"><Properties><Property name=\"Rate\" /></Properties>" +
 					"<IdentifierTypes><IdentifierType>ANY</IdentifierType></IdentifierTypes></DataDefinition></MethodDefinition>" +
 					"</MethodDefinitions></FieldConfig>");
@@ -74,12 +74,12 @@ namespace Enterprise.Tests.P001
 				FieldConfig config = FieldConfig.getInstance(false);
 
 				// merged method, visible to internal clients only
-				ApiMethodDefinition rates = config.MethodDefinitions.findDataDefinitionSet("rates");
-				Assert.True(rates.Hidden.Value);
-				Assert.True(rates.ClientTypePermitted("INTERNAL"));
-				Assert.False(rates.ClientTypePermitted("STANDARD"));
-				Assert.False(rates.ClientTypePermitted(null));
-				Assert.False(FieldConfigHelper.isElementApplicable("NONE", rates));
+				ApiMethodDefinition indices = config.MethodDefinitions.findDataDefinitionSet("indices");
+				Assert.True(indices.Hidden.Value);
+				Assert.True(indices.ClientTypePermitted("INTERNAL"));
+				Assert.False(indices.ClientTypePermitted("STANDARD"));
+				Assert.False(indices.ClientTypePermitted(null));
+				Assert.False(FieldConfigHelper.isElementApplicable("NONE", indices));
 
 				ApiMethodDefinition group = config.MethodDefinitions.findDataDefinitionSet("GD");
 				Assert.False(group.Hidden.Value);

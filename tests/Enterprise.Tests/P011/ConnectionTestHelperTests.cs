@@ -78,6 +78,8 @@ namespace Enterprise.Tests.P011
             Assert.Contains("RTD ServerStart(Welmedex.RenmeTo.TestUpdateEvent)", log);
             Assert.Contains("RTD ConnectData(4,GroupData||InstrumentName|||ANY|MSFT|DATATYPE|INSTRUMENT,True)", log);
             Assert.Contains("RTD Server Url = " + url, log);
+            Assert.Contains("RTD Instrument Name = Microsoft Corp", log);
+            Assert.Contains("RTD Exchange Rate = 1.3205", log);
             Assert.Contains("RTD ServerTerminate()", log);
             Assert.EndsWith("---Caldera Toolkit connection test completed---", log);
         }
