@@ -87,13 +87,15 @@ namespace TalvelixApiServer
 
         private void processField(ApiMethodDefinition method, ApiDataDefinition definition, Instrument instrument, QueryField field)
         {
-            ApiProperty property = field.Name == null ? null : definition.Properties.Find(field.Name);
+            // the RTD server sends a field without its namespace ("DXLID" of "Search.DXLID"): the data definition has it
+            ApiProperty property = field.Name == null ? null
+                : definition.Properties.Find(field.Name) ?? definition.Properties.Find(definition.Namespace + "." + field.Name);
             if (property == null)
             {
                 field.Errors.Add(ApiErrors.ERROR_CODE_INVALID_FIELD);
                 return;
             }
-            if (!string.IsNullOrEmpty(field.Modifier) && !property.supportsModifier(field.Modifier))
+            if (!string.IsNullOrEmpty(field.Modifier) && !property.supportsModifier(nameOf(field.Modifier)))
             {
                 field.Errors.Add(ApiErrors.ERROR_CODE_INVALID_MODIFIER);
             }
@@ -152,7 +154,7 @@ namespace TalvelixApiServer
             foreach (DataValue value in m_data.Values)
             {
                 if (!same(value.Method, method.MethodName) || !same(value.InstrumentKey, instrument.Key) || !same(value.Field, fieldName)
-                    || !same(value.Modifier, field.Modifier) || !same(value.Filter, field.Filter))
+                    || !same(value.Modifier, valueOf(field.Modifier)) || !same(value.Filter, valueOf(field.Filter)))
                 {
                     continue;
                 }
@@ -244,7 +246,7 @@ namespace TalvelixApiServer
         }
 
         /// <summary>
-        /// A filter is given as a value ("USD") or as "Name=Value": it must be a valid value of one
+        /// A filter is given as a value ("USD") or as "Name: Value": it must be a valid value of one
         /// of the property's filters (of the named one). -1 when it is.
         /// </summary>
         private static int filterError(ApiProperty property, string filter)
@@ -253,9 +255,8 @@ namespace TalvelixApiServer
             {
                 return ApiErrors.ERROR_CODE_INVALID_FILTER;
             }
-            int eq = filter.IndexOf('=');
-            string name = eq > 0 ? filter.Substring(0, eq) : null;
-            string value = eq > 0 ? filter.Substring(eq + 1) : filter;
+            string name = filter.IndexOf(':') > 0 ? nameOf(filter) : null;
+            string value = valueOf(filter);
             if (name != null && !property.supportsFilter(name))
             {
                 return ApiErrors.ERROR_CODE_INVALID_FILTER;
@@ -265,6 +266,21 @@ namespace TalvelixApiServer
                 if ((name == null || same(candidate.Name, name)) && candidate.validateValue(value)) return -1;
             }
             return ApiErrors.ERROR_CODE_INVALID_FILTER_VALUE;
+        }
+
+        /// <summary>
+        /// A modifier or filter is written "Name: value" (as the add-in's pane writes it) or as the value alone.
+        /// </summary>
+        private static string nameOf(string option)
+        {
+            int colon = option.IndexOf(':');
+            return colon > 0 ? option.Substring(0, colon).Trim() : option;
+        }
+
+        private static string valueOf(string option)
+        {
+            int colon = option == null ? -1 : option.IndexOf(':');
+            return colon > 0 ? option.Substring(colon + 1).Trim() : option;
         }
 
         private static string identifier(QueryItem item, string type)

@@ -268,7 +268,7 @@ namespace Sollavo.TalvelixComAddin.Controls
                         TreeNodeEx node = new TreeNodeEx(text);
                         node.Property = property;
                         node.FieldName = string.Equals(definition.Namespace, method.DefaultDefinitionNamespace, StringComparison.OrdinalIgnoreCase)
-                            ? property.Name : string.Format("{0}.{1}", definition.Namespace, property.Name);
+                            ? property.Name : string.Format("{0}.{1}", definition.Namespace, property.Name.Substring(property.Name.LastIndexOf('.') + 1));
                         node.Checked = ticked.Contains(node.FieldName);
                         if (!fields.ContainsKey(text + "\u0001" + node.FieldName))
                         {

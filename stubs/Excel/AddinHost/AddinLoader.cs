@@ -159,7 +159,7 @@ namespace ExcelStandIn
             }
             catch (Exception ex)
             {
-                Console.Error.WriteLine("{0}: {1}", name, ex);
+                Console.Error.WriteLine("Excel stand-in: {0} failed: {1}", name, ex);
                 throw new FormulaException("#VALUE!");
             }
             return true;

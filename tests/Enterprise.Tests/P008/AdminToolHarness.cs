@@ -14,12 +14,18 @@ namespace Enterprise.Tests.P008
     /// Opens the admin tool's MainForm as its user does and clicks its controls; a timer closes every
     /// message box it shows (their captions and texts land in Dialogs). The two config files beside
     /// the assemblies start as the shipped samples and are put back as they were on Dispose.
+    /// Mono posts every WindowsFormsSynchronizationContext (the BackgroundWorker's completion) to one static control,
+    /// made by the first thread that made a control (it may be another part's UI thread, since ended): while the form
+    /// is open that control is one of this thread's.
     /// </summary>
     public sealed class AdminToolHarness : IDisposable
     {
         public readonly List<string> Dialogs = new List<string>();
         public MainForm Form;
         private readonly Dictionary<string, string> m_saved = new Dictionary<string, string>();
+        private static readonly FieldInfo s_invokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+        private readonly object m_savedInvokeControl;
+        private readonly Control m_invokeControl = new Control();
 
         public AdminToolHarness()
         {
@@ -31,6 +37,12 @@ namespace Enterprise.Tests.P008
                 repo = Path.GetDirectoryName(repo);
             File.Copy(Path.Combine(repo, "003_SollavoTalvelixClientCommon", "rtdlocal_config.xml"), RtdConfigPath, true);
             File.Copy(Path.Combine(repo, "009_SollavoTalvelixComAddin", "addin_config.xml"), AddinConfigPath, true);
+            m_invokeControl.CreateControl();
+            if (s_invokeControl != null)
+            {
+                m_savedInvokeControl = s_invokeControl.GetValue(null);
+                s_invokeControl.SetValue(null, m_invokeControl);
+            }
             Run(() => { Form = new MainForm(); Form.Show(); });
         }
 
@@ -97,6 +109,9 @@ namespace Enterprise.Tests.P008
             }
             foreach (var saved in m_saved)
                 File.WriteAllText(saved.Key, saved.Value);
+            if (s_invokeControl != null)
+                s_invokeControl.SetValue(null, m_savedInvokeControl);
+            m_invokeControl.Dispose();
         }
     }
 }

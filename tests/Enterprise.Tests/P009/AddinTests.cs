@@ -228,6 +228,64 @@ namespace Enterprise.Tests.P009
 			Assert.True(m_host.WaitUntil(() => !ExcelAddinHost.Field<bool>(Pane, "m_searching"), 30000));
 			Assert.Equal(new[] { "Book1", "TALVELIX_HiddenBook" }, m_host.Ui(() => m_host.App.Workbooks.Cast<Workbook>().Select(w => w.Title ?? w.Name).ToArray()));
 			Assert.Equal("Book1", m_host.Ui(() => m_host.App.ActiveWorkbook.Name));
+
+			// the hit fills the result grid and goes into the query's identifier
+			DataGridView results = Control<DataGridView>("dgResults");
+			Assert.True(m_host.WaitUntil(() => results.Rows.Count == 1 && (string)results.Rows[0].Cells[0].Value == "Microsoft Corp", 30000));
+			m_host.Ui(() => ExcelAddinHost.Call(Pane, "UseSearchResultInQuery", 0));
+			Assert.EndsWith("DX00000001", m_host.Ui(() => activeCombo().Identifier));
+		}
+
+		[Fact]
+		public void Get_Results_writes_the_modifier_filter_and_ranked_range_of_the_options_and_the_server_answers_them()
+		{
+			ensureLoggedIn();
+			CollapsiblePanel options = Control<CollapsiblePanel>("pnlAdvancedOptions");
+			TreeViewEx tree = Control<TreeViewEx>("tvFields");
+			Func<string, string, bool> getResults = (cell, enabledButton) =>
+			{
+				select(cell);
+				bool ready = m_host.WaitUntil(() => ExcelAddinHost.Field<SplitButton>(Pane, "btnCalculate").Enabled && (enabledButton == null || ExcelAddinHost.Field<Control>(options, enabledButton).Enabled));
+				m_host.Ui(() => ExcelAddinHost.Field<SplitButton>(Pane, "btnCalculate").PerformClick());
+				return ready;
+			};
+			m_host.Ui(() =>
+			{
+				tree.ResetViewStates();
+				tree.Find("Instrument", "Price", true).Checked = true;
+				options.radLatestDate.Checked = true;
+				ExcelAddinHost.Field<ComboIdentifierControl>(Pane, "ctlInstrumentId").Identifier = "MSFT";
+				options.SetModifier(new TalvelixFormulaParam("Average: Average", true));
+			});
+			Assert.True(getResults("K1", "btnModifierReference"));
+			Assert.Equal("=dxg(\"ANY=MSFT\",\"Price\",,\"Average: Average\")", formula("K1"));
+
+			m_host.Ui(() =>
+			{
+				options.Reset();
+				ExcelAddinHost.Field<ComboBox>(options, "cmbFilterType").SelectedIndex = 0;
+				options.SetFilter(new TalvelixFormulaParam("Currency: EUR", true));
+			});
+			Assert.True(getResults("K2", "btnFilterReference"));
+			Assert.Equal("=dxg(\"ANY=MSFT\",\"Price\",,,\"Currency: EUR\")", formula("K2"));
+
+			m_host.Ui(() =>
+			{
+				options.Reset();
+				tree.ResetViewStates();
+				tree.Find("Search", "Search.DXLID", true).Checked = true;
+				activeCombo().Identifier = "TICKER=MS;Rank=1";
+				ExcelAddinHost.Call(Pane, "SetRankedRangeMode", true);
+				ExcelAddinHost.Field<NumericUpDown>(Pane, "numRankRangeSize").Value = 2;
+			});
+			Assert.True(getResults("K3", null));
+			string next = Preferences.getInstance().HorizontalOutput ? "K4" : "L3";
+			Assert.Equal("=dxg(\"TICKER=MS;Rank=2\",\"Search.DXLID\")", formula(next));
+
+			Assert.True(m_host.WaitUntil(() => m_host.CellText("K1") == "170.35" && m_host.CellText("K2") == "153.61"
+				&& m_host.CellText("K3") == "DX00000004" && m_host.CellText(next) == "DX00000001"),
+				string.Join("|", new[] { "K1", "K2", "K3", next }.Select(m_host.CellText)));
+			m_host.Ui(() => { ExcelAddinHost.Call(Pane, "SetRankedRangeMode", false); tree.ResetViewStates(); });
 		}
 
 		[Fact]
@@ -276,6 +334,11 @@ namespace Enterprise.Tests.P009
 			Assert.Equal("=dxd(\"ANY=MSFT\",\"Price\",,,,\"GroupData\")", data.ToString());
 			Assert.True(TalvelixFormulaParams.IsExcelReference("'My Sheet'!$B$2"));
 			Assert.False(TalvelixFormulaParams.TextBoxValueIsLiteral("\"ANY=\"&A1"));
+		}
+
+		private ComboIdentifierControl activeCombo()
+		{
+			return (ComboIdentifierControl)typeof(ActionPane).GetProperty("ActiveCombo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Pane, null);
 		}
 
 		private static string describe(Control control)

@@ -23,6 +23,9 @@ namespace Enterprise.Tests.P009
 	/// UI thread of its own, against the API server stand-in started in-process on a free port. rtdlocal_config.xml
 	/// beside the 003 assembly points at it and the remembered login is set in the registry; the user's
 	/// Preferences.xml is kept aside. All is restored on Dispose. Modal dialogs are answered (Yes or OK) and recorded.
+	/// Mono posts every WindowsFormsSynchronizationContext to one static control: while Excel runs it is one of Excel's thread.
+	/// Mono's Application.Idle is one for all threads (per thread on Windows): the add-in's Idle handlers, which it never
+	/// removes, are removed on Dispose, else they run (on the closed pane) whenever another part's thread pumps messages.
 	/// </summary>
 	public sealed class ExcelAddinHost : IDisposable
 	{
@@ -37,6 +40,9 @@ namespace Enterprise.Tests.P009
 		private readonly HashSet<Form> m_seen = new HashSet<Form>();
 		private volatile bool m_stop;
 		private Exception m_startError;
+		private static readonly FieldInfo s_invokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+		private readonly object m_savedInvokeControl = s_invokeControl != null ? s_invokeControl.GetValue(null) : null;
+		private readonly Delegate[] m_idleHandlers = idleHandlers();
 
 		public readonly int Port = freePort();
 		public readonly List<string> Dialogs = new List<string>();
@@ -162,6 +168,9 @@ namespace Enterprise.Tests.P009
 			try
 			{
 				SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+				Control invokeControl = new Control();
+				invokeControl.CreateControl();
+				if (s_invokeControl != null) s_invokeControl.SetValue(null, invokeControl);
 				App = new ApplicationClass();
 				App.Workbooks.Add(Type.Missing);
 				ExcelWindow window = new ExcelWindow(App);
@@ -226,6 +235,8 @@ namespace Enterprise.Tests.P009
 		{
 			try { Ui(() => Window.Close()); } catch { }
 			m_uiThread.Join(30000);
+			if (s_invokeControl != null) s_invokeControl.SetValue(null, m_savedInvokeControl);
+			foreach (EventHandler handler in idleHandlers().Except(m_idleHandlers)) System.Windows.Forms.Application.Idle -= handler;
 			m_stop = true;
 			try { Server.Stop(); } catch { }
 			RegistryHelper registry = new RegistryHelper();
@@ -235,6 +246,16 @@ namespace Enterprise.Tests.P009
 			RtdLocalConfig.init();
 			if (m_savedPreferences != null) File.WriteAllText(m_preferencesFile, m_savedPreferences); else if (File.Exists(m_preferencesFile)) File.Delete(m_preferencesFile);
 			try { Directory.Delete(m_dataDir, true); } catch { }
+		}
+
+		/// <summary>The handlers of Mono's Application.Idle (kept by the windowing driver); none found elsewhere.</summary>
+		private static Delegate[] idleHandlers()
+		{
+			FieldInfo driverField = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI").GetField("driver", BindingFlags.NonPublic | BindingFlags.Static);
+			object driver = driverField != null ? driverField.GetValue(null) : null;
+			FieldInfo idle = driver != null ? driver.GetType().GetField("Idle", BindingFlags.NonPublic | BindingFlags.Instance) : null;
+			EventHandler handlers = idle != null ? (EventHandler)idle.GetValue(driver) : null;
+			return handlers != null ? handlers.GetInvocationList() : new Delegate[0];
 		}
 
 		private static int freePort()
