@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
 
@@ -32,6 +33,10 @@ namespace ExcelStandIn
             }
 
             System.Windows.Forms.Application.EnableVisualStyles();
+            // Excel's UI thread is the only one with a message loop: a dialog that an add-in shows from a
+            // pool thread must not leave a WinForms context there, where Mono's web requests would post to it.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             ApplicationClass application = new ApplicationClass();
             application.Workbooks.Add(Type.Missing);
             ExcelWindow window = new ExcelWindow(application);

@@ -201,16 +201,33 @@ namespace Enterprise.Tests.P010
 		}
 
 		[Fact]
-		public void A_stopping_server_warns_a_stopped_one_puts_the_client_offline_and_a_running_one_online()
+		public void Downtime_warning_offline_and_online_notices_and_the_usage_limit_warning()
 		{
+			using (RtdTestHost host = new RtdTestHost())
+			{
+				new RegistryHelper { UserName = "trial", PasswordHash = (string)host.Soap("validate", "trial", "trial") };
+				host.Start();
+				RtdConfig.Instance.RefreshLagPendingCountOverride = 0;
+				foreach (string id in new[] { "MSFT", "AAPL" })
+				{
+					int cell;
+					host.Connect(out cell, name(id));
+					Assert.NotEqual(PENDING, host.WaitFor(cell, v => !PENDING.Equals(v)));
+				}
+				host.Connect(name("VOD"));
+				host.Dialogs.Expect("The usage limit of 2 queries has been reached");
+			}
 			using (RtdTestHost host = new RtdTestHost())
 			{
 				host.Start();
 				RtdConfig.Instance.ServerHealthCheckFrequencyInMilliseconds = 100;
-				host.EditData("server.txt", "Status = Running", "Status = Stopping\nStatusStartTime = " + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "\nStatusDuration = 15");
+				RtdConfig.Instance.HeartbeatFailureTolerance = 0;
+				string now = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+				host.EditData("server.txt", "Status = Running\nStatusMessage =\nStatusStartTime =\nStatusDuration =",
+					"Status = Stopping\nStatusMessage = Back soon\nStatusStartTime = " + now + "\nStatusDuration = 15");
 				host.Dialogs.Expect("The server will stop for maintenance in 15 minutes.");
 				host.EditData("server.txt", "Status = Stopping", "Status = Stopped");
-				host.Dialogs.Expect("An error occurred while attempting to connect to the server.");
+				host.Dialogs.Expect("You are now in offline mode.");
 				host.EditData("server.txt", "Status = Stopped", "Status = Running");
 				host.Dialogs.Expect("You are now online.");
 			}

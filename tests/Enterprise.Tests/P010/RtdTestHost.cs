@@ -42,6 +42,10 @@ namespace Enterprise.Tests.P010
 			// Mono counts a connection that failed against a stopped listener as busy; with the
 			// default limit of 2 per host the next requests wait for a free one until they time out
 			ServicePointManager.DefaultConnectionLimit = 100;
+			// A message box shown from a ThreadPool thread (the RTD server's notices) would leave
+			// WinForms' synchronization context on that thread; Mono's synchronous web requests then
+			// post their continuations to it, where nothing runs them
+			System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
 		}
 
 		/// <param name="startServer">false: nothing listens on the port (the server is down)</param>
