@@ -134,15 +134,7 @@ namespace FTPCom
         /// </summary>
         public bool DirChange(string folder)
         {
-            Interlocked.Increment(ref m_callsInProgress);
-            try
-            {
-                return ChangeFolder(folder);
-            }
-            finally
-            {
-                Interlocked.Decrement(ref m_callsInProgress);
-            }
+            return Blocking(() => ChangeFolder(folder));
         }
 
         private bool ChangeFolder(string folder)
@@ -181,15 +173,7 @@ namespace FTPCom
         /// </summary>
         public int GetFileSize(string fileName)
         {
-            Interlocked.Increment(ref m_callsInProgress);
-            try
-            {
-                return FileSize(fileName);
-            }
-            finally
-            {
-                Interlocked.Decrement(ref m_callsInProgress);
-            }
+            return Blocking(() => FileSize(fileName));
         }
 
         private int FileSize(string fileName)
@@ -223,17 +207,32 @@ namespace FTPCom
         /// <summary>Last change of a remote file (MDTM), DateTime.MinValue when it cannot be had.</summary>
         public DateTime GetFileDate(string fileName)
         {
+            return Blocking(() =>
+            {
+                try
+                {
+                    using (FtpWebResponse response = Send(Uri(fileName), WebRequestMethods.Ftp.GetDateTimestamp))
+                    {
+                        return response.LastModified;
+                    }
+                }
+                catch (WebException)
+                {
+                    return DateTime.MinValue;
+                }
+            });
+        }
+
+        /// <summary>
+        /// Runs one of this component's own blocking calls, counted so that WaitForCaller does not
+        /// take the caller's wait in it for a wait on an event.
+        /// </summary>
+        private T Blocking<T>(Func<T> call)
+        {
             Interlocked.Increment(ref m_callsInProgress);
             try
             {
-                using (FtpWebResponse response = Send(Uri(fileName), WebRequestMethods.Ftp.GetDateTimestamp))
-                {
-                    return response.LastModified;
-                }
-            }
-            catch (WebException)
-            {
-                return DateTime.MinValue;
+                return call();
             }
             finally
             {
