@@ -55,7 +55,10 @@ namespace ExcelStandIn
             if (cell != null && !cell.Topics.Contains(topic))
             {
                 cell.Topics.Add(topic);
-                topic.Cells.Add(cell);
+                if (!topic.Cells.Contains(cell))
+                {
+                    topic.Cells.Add(cell);
+                }
             }
             return topic.Value;
         }

@@ -1,11 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Sollavo.TalvelixApiCommon;
 using Sollavo.TalvelixClientCommon.DataModel;
 using Sollavo.TalvelixRtdServer;
 using Xunit;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Enterprise.Tests.P010
 {
@@ -29,13 +31,21 @@ namespace Enterprise.Tests.P010
 		{
 			using (RtdTestHost host = new RtdTestHost())
 			{
-				host.Start();
-				Assert.Equal(RtdTestHost.USER, host.Connect("SysInfo", "", "UserName"));
+				// driven by Excel (its stand-in): the first =RTD formula starts the server
+				Excel.ApplicationClass excel = new Excel.ApplicationClass();
+				excel.Workbooks.Add(Type.Missing);
+				SemaphoreSlim calculated = new SemaphoreSlim(0);
+				excel.SheetCalculate += sheet => calculated.Release();
+				Excel.Range cell = ((Excel.Worksheet)excel.ActiveSheet).get_Range("A1", Type.Missing);
+				cell.Formula = "=RTD(\"CalderaRtdServer\",\"\",\"SysInfo\",\"\",\"UserName\")";
+				Assert.Equal(RtdTestHost.USER, cell.Value2);
 				Assert.True(File.Exists(SharedData.StoragePath));
 				Assert.Empty(host.Dialogs.Texts);
 
-				host.Rtd.ServerTerminate();
-				host.Rtd = null;
+				// entering it and RefreshData recalculate the sheet; deleting the last formula then brings
+				// DisconnectData of its topic and ServerTerminate
+				Assert.True(calculated.Wait(20000) && calculated.Wait(20000));
+				cell.Formula = "";
 				Assert.False(File.Exists(SharedData.StoragePath));
 			}
 		}
