@@ -51,6 +51,12 @@ namespace ExcelStandIn
             {
                 return (bool)value ? "TRUE" : "FALSE";
             }
+            if ((value is DateTime || value is double || value is int) && numberFormat.IndexOfAny(new[] { 'd', 'y' }) >= 0)
+            {
+                // a date format (dd-mmm-yyyy) shows the date, a number being its serial; Excel's m is .NET's M
+                DateTime date = value is DateTime ? (DateTime)value : DateTime.FromOADate(Convert.ToDouble(value));
+                return date.ToString(numberFormat.Replace('m', 'M'), CultureInfo.InvariantCulture);
+            }
             if (value is DateTime)
             {
                 DateTime date = (DateTime)value;
