@@ -112,7 +112,7 @@ namespace Enterprise.Tests.P001
 				Assert.True(instrument.Properties.Find("Utilisation").LatestDataOnly);
 
 				ApiIdentifier type = config.ApiIdentifiers.Find("INSTRUMENTTYPE");
-				Assert.Equal(new[] { "Any", "Equity", "Bond" }, type.AvailableValues.Select(v => v.Name));
+				Assert.Equal(new[] { "UsEquity", "EuroEquity", "Equity", "Bond", "Any" }, type.AvailableValues.Select(v => v.Name));
 				Assert.True(config.ApiIdentifiers.Find("RANK").Hidden.Value);
 				Assert.Equal("General", config.PropertyGroups.DefaultGroup.Name);
 				Assert.Equal("de", config.PropertyGroups.Find("pricing").ExternalNames.Values.Single().Culture);

@@ -134,11 +134,16 @@ namespace Enterprise.Tests.P009
 		public void Selecting_a_cell_with_a_dx_formula_loads_it_into_the_pane()
 		{
 			ensureLoggedIn();
-			m_host.Ui(() => { ((Worksheet)m_host.App.ActiveSheet).get_Range("F2", Type.Missing).Formula = "=dxg(\"ISIN=US5949181045\",\"Volume\")"; });
+			m_host.Ui(() => { ((Worksheet)m_host.App.ActiveSheet).get_Range("F2", Type.Missing).Formula = "=dxg(\"ISIN=US5949181045\",\"Price\",\"2020-01-30\",\"Average: Average\",\"Currency: EUR\")"; });
 			select("F2");
 
 			Assert.Equal("ISIN=US5949181045", Control<ComboIdentifierControl>("ctlInstrumentId").Identifier);
-			Assert.Equal("Volume", m_host.Ui(() => ExcelAddinHost.Field<TreeViewEx>(Pane, "tvFields").SelectedNode.FieldName));
+			Assert.Equal("Price", m_host.Ui(() => ExcelAddinHost.Field<TreeViewEx>(Pane, "tvFields").SelectedNode.FieldName));
+			CollapsiblePanel options = Control<CollapsiblePanel>("pnlAdvancedOptions");
+			Assert.True(m_host.Ui(() => options.radSingleDate.Checked));
+			Assert.Equal(new DateTime(2020, 1, 30), m_host.Ui(() => options.dtSingleDate.Value.Date));
+			Assert.Equal("Average: Average", m_host.Ui(() => ((PropertyModifier)options.cmbModifierType.SelectedItem).Name + ": " + options.cmbModifierValue.SelectedItem));
+			Assert.Equal(new[] { "Currency: EUR" }, m_host.Ui(() => ExcelAddinHost.Field<ListBox>(options, "lstFilter").Items.Cast<object>().Select(i => i.ToString()).ToArray()));
 		}
 
 		[Fact]
@@ -223,7 +228,7 @@ namespace Enterprise.Tests.P009
 				ExcelAddinHost.Call(Pane, "btnSearch_Click", null, EventArgs.Empty);
 			});
 
-			Assert.Equal("=dxg(\"ANY=MSFT;Rank=1;InstrumentType=Any\",\"Search.DXLID\")", m_host.Ui(() => (string)((Range)Helper.SearchSheet.Cells[1, 10]).Formula));
+			Assert.Equal("=dxg(\"ANY=MSFT;Rank=1;InstrumentType=UsEquity\",\"Search.DXLID\")", m_host.Ui(() => (string)((Range)Helper.SearchSheet.Cells[1, 10]).Formula));
 			Assert.Equal("=dxg(J1,\"InstrumentName\")", m_host.Ui(() => (string)((Range)Helper.SearchSheet.Cells[1, 2]).Formula));
 			Assert.True(m_host.WaitUntil(() => !ExcelAddinHost.Field<bool>(Pane, "m_searching"), 30000));
 			Assert.Equal(new[] { "Book1", "TALVELIX_HiddenBook" }, m_host.Ui(() => m_host.App.Workbooks.Cast<Workbook>().Select(w => w.Title ?? w.Name).ToArray()));
@@ -297,11 +302,11 @@ namespace Enterprise.Tests.P009
 			{
 				using (GenericDataIdentifierForm form = new GenericDataIdentifierForm(null, search, "TICKER=MSFT", false))
 				{
-					Assert.Equal("INSTRUMENTTYPE=Any;TICKER=MSFT", form.IdentifierResult);
+					Assert.Equal("INSTRUMENTTYPE=UsEquity;TICKER=MSFT", form.IdentifierResult);
 
 					TextIdentifierControl ticker = form.Controls.OfType<TextIdentifierControl>().First(c => c.Text == "MSFT");
 					ticker.Text = "=B3";
-					Assert.Equal("\"INSTRUMENTTYPE=Any;TICKER=\"&B3", form.IdentifierResult);
+					Assert.Equal("\"INSTRUMENTTYPE=UsEquity;TICKER=\"&B3", form.IdentifierResult);
 				}
 			});
 		}
