@@ -371,12 +371,15 @@ namespace Sollavo.Util.BaseTypes
             {
                 // Counts whole days between the ends, so the start day itself is not counted;
                 // Monday to Friday of one week gives 4.
-                int daysInRange = ( m_toDate - m_fromDate ).Days;
+                // A weekend end counts as the Friday before it: no business day lies between them.
+                DateTime from = m_fromDate.AddDays( m_fromDate.DayOfWeek == DayOfWeek.Sunday ? -2 : m_fromDate.DayOfWeek == DayOfWeek.Saturday ? -1 : 0 );
+                DateTime to = m_toDate.AddDays( m_toDate.DayOfWeek == DayOfWeek.Sunday ? -2 : m_toDate.DayOfWeek == DayOfWeek.Saturday ? -1 : 0 );
+                int daysInRange = ( to - from ).Days;
                 // days in whole weeks multiplied by 5, plus one for each day in the "initial segment" of the week; you know, after the weeks.
                 int businessDays = ( daysInRange / 7 * 5 ) + ( daysInRange % 7 );
                 // When the remainder crosses a Sunday-to-Saturday boundary a weekend fell inside
                 // it, so two days are taken off.
-                if ( m_toDate.DayOfWeek < m_fromDate.DayOfWeek ) {
+                if ( to.DayOfWeek < from.DayOfWeek ) {
                     businessDays -= 2;
                 }
 

@@ -8,7 +8,7 @@ using System.Text;
 namespace Sollavo.Util.Export {
 
 	/// <summary>
-	/// Simple tab-separated file exporter, can export values of properties,
+	/// Simple file exporter that separates by the given character, can export values of properties,
 	/// and can export enumerations/lists/arrays.
 	/// </summary>
     public class SeparatedFileExporter : IExporter {
@@ -59,7 +59,7 @@ namespace Sollavo.Util.Export {
             //nonnull for every item in the exportProperties collection
             IList properties = new ArrayList();
 
-            //bool flag to determine if we should be writing the tab character
+            //bool flag to determine if we should be writing the separator
             bool firstColumn = true;
 
             //write out the headers to writer
@@ -69,7 +69,7 @@ namespace Sollavo.Util.Export {
                 if (property != null) {
                     if (m_includeHeaderLine) {
                         if (!firstColumn) {
-                            writer.Write("\t");
+                            writer.Write(m_separator);
                         }
                         writer.Write(prop);
                         firstColumn = false;
@@ -99,7 +99,7 @@ namespace Sollavo.Util.Export {
                     object propValue = prop.GetValue(item, null);
 
                     if (!firstColumn) {
-                        writer.Write("\t");
+                        writer.Write(m_separator);
                     }
 
                     // A null value leaves the cell empty even with DelimitValues on, so null and

@@ -12,7 +12,7 @@ namespace Sollavo.Util.FTP
         /// A private lock object; the client's calls wait on it and the FTPCom event handlers pulse
         /// it.
         /// </summary>
-        private object m_monitor = "synchronizing variable";
+        private object m_monitor = new object();
         private FTPC m_ftpc;
         private bool m_inError = false;		 // Is the client in an error state?
         private string m_errorMessage = string.Empty;	   		// Error return from initialization

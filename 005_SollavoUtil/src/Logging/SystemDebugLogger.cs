@@ -48,13 +48,16 @@ namespace Sollavo.Util.Logging
         }
 
         /// <summary>
-        /// Both Write overrides only read the category and produce no output.
+        /// Both Write overrides write each event, formatted, to Debug under the event's category,
+        /// else the default category.
         /// </summary>
         protected override void Write( Event _event )
         {
             if ( _event.Category != null ) {
+                Debug.WriteLine( eventFormatter.Format( _event ), _event.Category );
             } else {
                 string category = defaultCategory;
+                Debug.WriteLine( eventFormatter.Format( _event ), category );
             }
         }
 
@@ -66,11 +69,13 @@ namespace Sollavo.Util.Logging
                 for ( int i = 0; i < length; i++ ) {
                     _event = events[i];
                     string category = _event.Category;
+                    Debug.WriteLine( eventFormatter.Format( _event ), category );
                 }
             } else {
                 for ( int i = 0; i < length; i++ ) {
                     _event = events[i];
                     string category = _event.Category;
+                    Debug.WriteLine( eventFormatter.Format( _event ), category ?? defaultCategory );
                 }
             }
         }

@@ -33,13 +33,18 @@ namespace Sollavo.Util.Scheduling
 		}
 
 		/// <summary>
-		/// Starts from the day before From, so a run on From itself is included. A pattern that
-		/// never moves forward, such as a Period of 0, never ends the loop.
+		/// Starts on the first date on or after From that the pattern allows, then every Period
+		/// from it. A pattern that never moves forward, such as a Period of 0, never ends the loop.
 		/// </summary>
 		public List<DateTime> getDates(DateRange range)
 		{
 			List<DateTime> dates = new List<DateTime>();
-			for (DateTime d = getNextDate(range.From.AddDays(-1)); d <= range.To; d = getNextDate(d))
+			DateTime first = range.From;
+			while (first <= range.To && !isRunDate(first))
+			{
+				first = first.AddDays(1);
+			}
+			for (DateTime d = first; d <= range.To; d = getNextDate(d))
 			{
 				dates.Add(d);
 			}
@@ -47,6 +52,14 @@ namespace Sollavo.Util.Scheduling
 		}
 
 		protected abstract DateTime getNextDate(DateTime date);
+
+		/// <summary>
+		/// Whether the pattern allows a run on the date.
+		/// </summary>
+		protected virtual bool isRunDate(DateTime date)
+		{
+			return true;
+		}
 	}
 
 	/// <summary>
@@ -86,6 +99,11 @@ namespace Sollavo.Util.Scheduling
                 }
 			}
 			return ret;
+		}
+
+		protected override bool isRunDate(DateTime date)
+		{
+			return !BusinessDaysOnly || BusinessDateHelper.isBusinessDay(date);
 		}
 	}
 
@@ -155,6 +173,11 @@ namespace Sollavo.Util.Scheduling
 				throw new Exception("Not implemented yet");
 			}
 			return ret;
+		}
+
+		protected override bool isRunDate(DateTime date)
+		{
+			return date.Day == DayToRun;
 		}
 	}
 
@@ -440,6 +463,11 @@ namespace Sollavo.Util.Scheduling
 				ret = ret.AddDays(1);
 			}
 			return ret;
+		}
+
+		protected override bool isRunDate(DateTime date)
+		{
+			return m_daysToRun.Contains(date.DayOfWeek);
 		}
 	}
 

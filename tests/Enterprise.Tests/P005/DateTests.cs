@@ -31,6 +31,19 @@ namespace Enterprise.Tests.P005
 		}
 
 		[Fact]
+		public void BusinessDays_CountWeekendEndsAsNoBusinessDay()
+		{
+			Assert.Equal(4, new DateRange(D(3, 11), D(3, 15)).BusinessDays);
+			Assert.Equal(0, new DateRange(D(3, 16), D(3, 17)).BusinessDays);
+			Assert.Equal(0, new DateRange(D(3, 15), D(3, 16)).BusinessDays);
+			Assert.Equal(1, new DateRange(D(3, 16), D(3, 18)).BusinessDays);
+			// three business days back from Saturday 16 March: Tuesday 12th to the 16th
+			DateRange period = DateRangePeriod.Parse("3 BusinessDays").getToDateRange(D(3, 16));
+			Assert.Equal(D(3, 12), period.From);
+			Assert.Equal(3, period.BusinessDays);
+		}
+
+		[Fact]
 		public void SubtractTrimsTheCoveredEnd()
 		{
 			DateRange r = new DateRange(D(3, 5), D(3, 10));

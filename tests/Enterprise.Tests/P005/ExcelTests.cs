@@ -117,6 +117,28 @@ namespace Enterprise.Tests.P005
 		}
 
 		[Fact]
+		public void SpanHeaderAndAutoSize_CoverLengthColumns()
+		{
+			using (TempDir dir = new TempDir())
+			{
+				IExcelInterface excel = ExcelFactory.GetInstance().CreateNewSpreadsheet();
+				// "Prices" spans B..D, "Volume" starts at E
+				excel.SetRowValues("Sheet1", 0, new List<string> { "Prices", "", "", "Volume" }, 1);
+				excel.SetRowValues("Sheet1", 1, new List<string> { "bid price", "ask", "mid", "total volume" }, 1);
+				excel.CenterSpanHeader("Sheet1", 0, 1, 3);
+				excel.AutoSizeColumns("Sheet1", 1, 3, 1);
+				string output = Path.Combine(dir.Path, "span.xls");
+				excel.Save(output);
+
+				ISheet sheet = Read(output).GetSheet("Sheet1");
+				Assert.Equal(HorizontalAlignment.CenterSelection, sheet.GetRow(0).GetCell(3).CellStyle.Alignment);
+				Assert.Equal(HorizontalAlignment.General, sheet.GetRow(0).GetCell(4).CellStyle.Alignment);
+				Assert.Equal(11 * 256, sheet.GetColumnWidth(1));
+				Assert.Equal(sheet.GetColumnWidth(5), sheet.GetColumnWidth(4));
+			}
+		}
+
+		[Fact]
 		public void ExcelExporter_FillsEachSheetOfTestTemplate()
 		{
 			using (TempDir dir = new TempDir())

@@ -69,6 +69,19 @@ namespace Enterprise.Tests.P005
 		}
 
 		[Fact]
+		public void SeparatedFileExporter_SeparatesByItsSeparator()
+		{
+			List<Quote> quotes = new List<Quote> { new Quote { Name = "MSFT", Bid = 27 }, new Quote { Name = "IBM", Bid = 120 } };
+			SeparatedFileExporter exporter = new SeparatedFileExporter(typeof(Quote), ',', quotes.GetEnumerator());
+			exporter.addProperty("Name");
+			exporter.addProperty("Bid");
+			StringWriter csv = new StringWriter();
+			csv.NewLine = "\n";
+			exporter.export(csv);
+			Assert.Equal("Name,Bid\n\"MSFT\",\"27\"\n\"IBM\",\"120\"\n", csv.ToString());
+		}
+
+		[Fact]
 		public void HttpFileExporter_SendsTheStream_PlainOrZipped()
 		{
 			byte[] table = Encoding.UTF8.GetBytes("Name\tBid\nMSFT\t27\n");

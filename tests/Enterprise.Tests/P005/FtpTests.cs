@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Sollavo.Util.FTP;
 using Xunit;
 
@@ -61,7 +62,6 @@ namespace Enterprise.Tests.P005
 				Process server = StartServer(remote.Path, out port);
 				try
 				{
-					// one client after the other: FTPClient instances share one monitor
 					FTPClient refused = new FTPClient("127.0.0.1:" + port, "feed", "wrong");
 					Assert.False(refused.connect());
 					Assert.True(refused.InError);
@@ -90,6 +90,43 @@ namespace Enterprise.Tests.P005
 				}
 				finally
 				{
+					server.Kill();
+					server.WaitForExit(5000);
+					server.Dispose();
+				}
+			}
+		}
+
+		[Fact]
+		public void FtpClient_WaitsForItsOwnEvents_WhileAnotherClientWorks()
+		{
+			using (TempDir remote = new TempDir())
+			using (TempDir local = new TempDir())
+			{
+				File.WriteAllBytes(Path.Combine(local.Path, "big.bin"), new byte[4000000]);
+				int port;
+				Process server = StartServer(remote.Path, out port);
+				FTPClient other = new FTPClient("127.0.0.1:" + port, "feed", "secret");
+				FTPClient ftp = new FTPClient("127.0.0.1:" + port, "feed", "secret");
+				ftp.LocalFolder = local.Path;
+				ManualResetEventSlim running = new ManualResetEventSlim(), done = new ManualResetEventSlim();
+				Task busy = null;
+				try
+				{
+					Assert.True(ftp.connect());
+					// the other client's Connected events come every few milliseconds during the transfers
+					busy = Task.Run(delegate { while (!done.IsSet) { other.connect(false); running.Set(); } });
+					running.Wait(10000);
+					Assert.True(ftp.uploadFile("big.bin", 4000000));
+					Assert.Equal(4000000, ftp.BytesTransferred);
+					Assert.Equal(4000000, new FileInfo(Path.Combine(remote.Path, "big.bin")).Length);
+					Assert.True(ftp.downloadFile("big.bin", "copy.bin"));
+					Assert.Equal(4000000, new FileInfo(Path.Combine(local.Path, "copy.bin")).Length);
+				}
+				finally
+				{
+					done.Set();
+					busy?.Wait();
 					server.Kill();
 					server.WaitForExit(5000);
 					server.Dispose();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using NSpring.Logging;
 using Sollavo.Import.DataFeed.Logging;
 using Sollavo.Util.Logging;
@@ -43,6 +44,38 @@ namespace Enterprise.Tests.P005
 			}
 		}
 
+		sealed class RecordingListener : TraceListener
+		{
+			public readonly List<string> Lines = new List<string>();
+			public override void Write(string message) { }
+			public override void WriteLine(string message) { Lines.Add(message); }
+		}
+
+		[Fact]
+		public void SystemDebugLogger_WritesEachEventToDebug_UnderItsCategory()
+		{
+			RecordingListener listener = new RecordingListener();
+			SystemDebugLogger logger = new SystemDebugLogger(listener);
+			try
+			{
+				logger.Open();
+				logger.Log(Level.Info, "loaded", "Config");
+				logger.Flush();
+				logger.DefaultCategory = "Feed";
+				logger.Log(Level.Info, "late");
+				logger.Log(Level.Info, "parsed", "Config");
+				logger.IsBufferingEnabled = false;
+				logger.Log(Level.Warning, "direct");
+				logger.Log(Level.Warning, "sent", "Mail");
+				Assert.Equal(new[] { "Config: loaded", "Feed: late", "Config: parsed", "Feed: direct", "Mail: sent" }, listener.Lines);
+			}
+			finally
+			{
+				logger.Close();
+				Debug.Listeners.Remove(listener);
+			}
+		}
+
 		[Fact]
 		public void LogConfig_ReadsItsLevelsFromLogConfigXml()
 		{
@@ -53,6 +86,7 @@ namespace Enterprise.Tests.P005
 					"<LogDatabaseLevelDescription>warning</LogDatabaseLevelDescription>" +
 					"<LogReportLevelName>progress</LogReportLevelName><LogReportLevelPriority>45</LogReportLevelPriority>" +
 					"<LogAbortLevelName>halt</LogAbortLevelName><LogAbortLevelPriority>70</LogAbortLevelPriority>" +
+					"<EmailLogPattern>{level}: {message}</EmailLogPattern>" +
 					"</LogConfig>");
 
 				LogConfig.initConfig(dir.Path);
@@ -66,6 +100,7 @@ namespace Enterprise.Tests.P005
 				Assert.Equal(70, config.LogAbortLevel.Priority);
 				// a named level already known is reused rather than made again
 				Assert.Same(config.LogReportLevel, config.Clone().LogReportLevel);
+				Assert.Equal("{level}: {message}", config.Clone().EmailLogPattern);
 			}
 		}
 	}

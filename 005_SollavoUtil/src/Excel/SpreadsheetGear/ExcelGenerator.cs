@@ -97,7 +97,7 @@ namespace Sollavo.Util.Excel.SpreadsheetGear
             {
                 // CenterAcrossSelection centres the text over the cells without merging them. A
                 // length of 1 or less leaves the alignment untouched.
-                sheet.Range[headRowIdx, columnIdx, headRowIdx, columnIdx + length].HorizontalAlignment =
+                sheet.Range[headRowIdx, columnIdx, headRowIdx, columnIdx + length - 1].HorizontalAlignment =
                     global::SpreadsheetGear.HAlign.CenterAcrossSelection;
             }
         }
@@ -343,8 +343,8 @@ namespace Sollavo.Util.Excel.SpreadsheetGear
         {
             global::SpreadsheetGear.IWorksheet sheet = GetWorksheet(sheetName);
 
-            // Example: startColumn 1, numberOfColumns 3, rows 20 give B1:E21.
-            global::SpreadsheetGear.IRange range = sheet.Range[0, startColumn, rows, startColumn + numberOfColumns];
+            // Example: startColumn 1, numberOfColumns 3, rows 20 give B1:D21.
+            global::SpreadsheetGear.IRange range = sheet.Range[0, startColumn, rows, startColumn + numberOfColumns - 1];
             range.Columns.AutoFit();
         }
 

@@ -77,6 +77,7 @@ namespace Sollavo.Import.DataFeed.Logging
 			logConfig.LogSMTPServer				= LogSMTPServer;
 			logConfig.LogToEmailAddress			= LogToEmailAddress;
 			logConfig.LogUseEnvNewLine			= LogUseEnvNewLine;
+			logConfig.EmailLogPattern			= EmailLogPattern;
 
 			return( logConfig );
 		}
