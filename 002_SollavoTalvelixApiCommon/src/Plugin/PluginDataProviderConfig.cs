@@ -150,16 +150,17 @@ namespace Sollavo.TalvelixApiCommon.Plugin
 
 		/// <summary>
 		/// The library's own assembly is always included. The plugin folder is added only if it
-		/// exists, but the watcher below is created even when it does not.
+		/// exists; without it the watcher below cannot be created, and that is logged.
 		/// </summary>
 		public static void RegisterProviders(string path)
 		{
 			var catalog = new AggregateCatalog();
 			catalog.Catalogs.Add(new AssemblyCatalog(typeof(PluginDataProviderConfig).Assembly));
 
-			var pluginDir = new DirectoryCatalog(path);
-			if (Directory.Exists(pluginDir.FullPath))
+			DirectoryCatalog pluginDir = null;
+			if (Directory.Exists(path))
 			{
+				pluginDir = new DirectoryCatalog(path);
 				catalog.Catalogs.Add(pluginDir);
 			}
 
@@ -180,10 +181,11 @@ namespace Sollavo.TalvelixApiCommon.Plugin
                 watcher.NotifyFilter = NotifyFilters.DirectoryName | NotifyFilters.LastWrite | NotifyFilters.FileName;
 
                 // Refreshing the DirectoryCatalog triggers recomposition, whose ExportsChanged
-                // event calls RefreshProviders.
-                watcher.Changed += (object s, FileSystemEventArgs e) => { pluginDir.Refresh(); };
-                watcher.Created += (object s, FileSystemEventArgs e) => { pluginDir.Refresh(); };
-                watcher.Deleted += (object s, FileSystemEventArgs e) => { pluginDir.Refresh(); };
+                // event calls RefreshProviders. The events come on threads of their own, so the
+                // refreshes take turns.
+                watcher.Changed += (object s, FileSystemEventArgs e) => { lock (pluginDir) pluginDir.Refresh(); };
+                watcher.Created += (object s, FileSystemEventArgs e) => { lock (pluginDir) pluginDir.Refresh(); };
+                watcher.Deleted += (object s, FileSystemEventArgs e) => { lock (pluginDir) pluginDir.Refresh(); };
             }
             catch (Exception ex)
 			{

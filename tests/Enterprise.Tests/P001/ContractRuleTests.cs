@@ -125,6 +125,28 @@ namespace Enterprise.Tests.P001
 			}
 		}
 
+		[Fact]
+		public void PluginFolderMayBeMissingAndTakesPluginsCopiedInWhileRunning()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "p001-plugins-" + Guid.NewGuid().ToString("N"));
+			PluginDataProviderConfig.RegisterProviders(dir);
+			Assert.Empty(PluginDataProviderConfig.GetInstance().GetAllDataProviders());
+
+			Directory.CreateDirectory(dir);
+			try
+			{
+				PluginDataProviderConfig.RegisterProviders(dir);
+				File.Copy(typeof(ContractRuleTests).Assembly.Location, Path.Combine(dir, "QuotePlugin.dll"));
+				for (int i = 0; i < 100 && PluginDataProviderConfig.GetInstance().GetDataProviderFactory("TestQuotes") == null; i++)
+					System.Threading.Thread.Sleep(100);
+				Assert.NotNull(PluginDataProviderConfig.GetInstance().GetDataProviderFactory("TestQuotes"));
+			}
+			finally
+			{
+				Directory.Delete(dir, true);
+			}
+		}
+
 		/// <summary>A small data provider in two versions: the framework must keep 2.0.</summary>
 		[Plugin(Name = "TestQuotes", Version = "1.0")]
 		public class QuoteProviderFactoryV1 : IPluginDataProviderFactory
