@@ -241,12 +241,12 @@ namespace Sollavo.TalvelixComAddin
                 // read the existing file
                 XDocument document = XDocument.Load(filename);
 
-                // Only these four values and the FeedItems list are written back.
-                // ShowHiddenSheets, AutoDeselectFields and LogDirectoryName keep whatever the file
-                // already holds.
+                // Only these five values and the FeedItems list are written back.
+                // ShowHiddenSheets and AutoDeselectFields keep whatever the file already holds.
                 updateElement(document.Root, "HelpUrl", s_instance.HelpUrl);
                 updateElement(document.Root, "SupportEmail", s_instance.SupportEmail);
                 updateElement(document.Root, "MailServer", s_instance.MailServer);
+                updateElement(document.Root, "LogDirectoryName", s_instance.LogDirectoryName);
                 updateElement(document.Root, "LoaderLogDirectoryName", s_instance.LoaderLogDirectoryName);
 
                 updateFeedItems(document.Root);

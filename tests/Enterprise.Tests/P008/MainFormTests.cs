@@ -173,12 +173,14 @@ namespace Enterprise.Tests.P008
 
             m_tool.Get<TextBox>("txtHelpUrl").Text = " http://127.0.0.1:9/help ";
             m_tool.Get<TextBox>("txtMailServer").Text = "mail.local";
+            m_tool.Get<TextBox>("txtLogDirectoryName").Text = "Caldera Logs";
             m_tool.Click("btnSaveAddinConfig");
 
             Assert.Equal(new[] { "Saved successfully!|AddIn Config saved successfully" }, m_tool.Dialogs);
             file = XDocument.Load(AdminToolHarness.AddinConfigPath).Root;
             Assert.Equal("http://127.0.0.1:9/help", file.Element("HelpUrl").Value);
             Assert.Equal("mail.local", file.Element("MailServer").Value);
+            Assert.Equal("Caldera Logs", file.Element("LogDirectoryName").Value);
             Assert.Equal(feeds.Select(f => f.Url), file.Element("FeedItems").Elements().Select(f => (string)f.Attribute("url")));
             Assert.Contains("Added feed", file.Element("FeedItems").Elements().Select(f => (string)f.Attribute("displayName")));
         }
