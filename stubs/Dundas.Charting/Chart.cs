@@ -1,5 +1,5 @@
 // Stand-in for the Dundas chart control (Dundas.Charting.WebControl), a renderer that is not rebuilt here:
-// a plain object model with the members Sollavo.Util sets, and a simple bitmap renderer for Chart.Save.
+// a plain object model with the members Sollavo.Util sets, and a plain bitmap that Chart.Save writes.
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -74,11 +74,15 @@ namespace Dundas.Charting.WebControl
             }
         }
 
-        /// <summary>Writes the chart as an image of ImageType (Emf is written as Png).</summary>
+        /// <summary>Writes a plain bitmap of Width x Height filled with BackColor, as ImageType (Emf is written as Png).</summary>
         public void Save(Stream imageStream)
         {
-            using (Bitmap bitmap = ChartRenderer.Render(this))
+            using (Bitmap bitmap = new Bitmap(Width, Height))
             {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    g.Clear(BackColor);
+                }
                 bitmap.Save(imageStream, GetImageFormat());
             }
         }

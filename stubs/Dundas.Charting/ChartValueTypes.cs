@@ -1,5 +1,5 @@
 // Stand-in for the Dundas chart control (Dundas.Charting.WebControl), a renderer that is not rebuilt here:
-// a plain object model with the members Sollavo.Util sets, and a simple bitmap renderer for Chart.Save.
+// a plain object model with the members Sollavo.Util sets, and a plain bitmap that Chart.Save writes.
 namespace Dundas.Charting.WebControl
 {
     /// <summary>
@@ -7,6 +7,6 @@ namespace Dundas.Charting.WebControl
     /// </summary>
     public enum ChartValueTypes
     {
-        Auto, Double, Int32, String, Date, DateTime, Time
+        Auto, Date, DateTime
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Dundas chart control (Dundas.Charting.WebControl), a renderer that is not rebuilt here:
-// a plain object model with the members Sollavo.Util sets, and a simple bitmap renderer for Chart.Save.
+// a plain object model with the members Sollavo.Util sets, and a plain bitmap that Chart.Save writes.
 using System.Drawing;
 
 namespace Dundas.Charting.WebControl

@@ -1,5 +1,5 @@
 // Stand-in for the Dundas chart control (Dundas.Charting.WebControl), a renderer that is not rebuilt here:
-// a plain object model with the members Sollavo.Util sets, and a simple bitmap renderer for Chart.Save.
+// a plain object model with the members Sollavo.Util sets, and a plain bitmap that Chart.Save writes.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -33,11 +33,6 @@ namespace Dundas.Charting.WebControl
             item.Name = name;
             m_items.Add(item);
             return item;
-        }
-
-        public void Add(T item)
-        {
-            m_items.Add(item);
         }
 
         public bool Contains(string name)

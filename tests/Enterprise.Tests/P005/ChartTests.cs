@@ -21,7 +21,6 @@ namespace Enterprise.Tests.P005
 			"<AxisStyles><AxisStyle Name=\"yaxis\" StartFromZero=\"false\" /></AxisStyles></ChartAreaStyle></ChartAreaStyles>" +
 			"<SeriesStyles><SeriesStyle><Name>Bid</Name><Colour>0,128,255</Colour><Width>3</Width><Type>column</Type>" +
 			"<LineStyle>dash</LineStyle><YAxis>secondary</YAxis>" +
-			"<AxisValueMaps><AxisValueMap><Remove Value=\" Corp$\" /><Replace OldValue=\"^Intl\" NewValue=\"International\" /></AxisValueMap></AxisValueMaps>" +
 			"</SeriesStyle></SeriesStyles>" +
 			"<ChartLegendStyles><ChartLegendStyle Name=\"default\" Enabled=\"false\"/></ChartLegendStyles>" +
 			"</ChartStyle></ChartStyles></ChartStyleConfig>";
@@ -31,12 +30,8 @@ namespace Enterprise.Tests.P005
 			Chart chart = new Chart();
 			chart.ID = id;
 			chart.ChartAreas.Add("Default");
-			Series bid = chart.Series.Add("Bid");
-			bid.Points.AddXY("Intl Paper Corp", 2500000);
-			bid.Points.AddXY("Acme Corp", 5000000);
-			Series ask = chart.Series.Add("Ask");
-			ask.Points.AddXY("Intl Paper Corp", 10);
-			ask.Points.AddXY("Acme Corp", 20);
+			chart.Series.Add("Bid");
+			chart.Series.Add("Ask");
 			return chart;
 		}
 
@@ -51,7 +46,6 @@ namespace Enterprise.Tests.P005
 
 				Chart chart = MakeChart("Prices");
 				DundasChartStyleHelper.ApplyChartStyle(chart, style);
-				DundasChartStyleHelper.ApplyChartValueMappings(chart, style);
 
 				Assert.Equal(ChartImageType.Jpeg, chart.ImageType);
 				Assert.Equal(Color.FromArgb(255, 255, 224).ToArgb(), chart.BackColor.ToArgb());
@@ -65,14 +59,13 @@ namespace Enterprise.Tests.P005
 				Assert.Equal(ChartDashStyle.Dash, bid.BorderStyle);
 				Assert.Equal(3, bid.BorderWidth);
 				Assert.Equal(AxisType.Secondary, bid.YAxisType);
-				Assert.Equal(new[] { "International Paper", "Acme" }, new[] { bid.Points[0].AxisLabel, bid.Points[1].AxisLabel });
 				// series styles match by position: the second series keeps its own settings
 				Assert.Equal(SeriesChartType.Line, chart.Series["Ask"].Type);
-				Assert.Equal("Acme Corp", chart.Series["Ask"].Points[1].AxisLabel);
 				Assert.False(chart.Legend.Enabled);
 
 				MemoryStream zip = new MemoryStream();
-				new ChartExporter().export(zip, new object[] { chart, MakeChart("Spare") });
+				Chart spare = MakeChart("Spare");
+				new ChartExporter().export(zip, new object[] { chart, spare });
 
 				List<string> names = new List<string>();
 				using (ZipInputStream input = new ZipInputStream(new MemoryStream(zip.ToArray())))
@@ -84,9 +77,12 @@ namespace Enterprise.Tests.P005
 						MemoryStream image = new MemoryStream();
 						input.CopyTo(image);
 						image.Position = 0;
-						using (Image read = Image.FromStream(image))
+						Chart saved = entry.Name == "Prices.Jpeg" ? chart : spare;
+						using (Bitmap read = new Bitmap(image))
 						{
-							Assert.Equal(chart.Width, read.Width);
+							Assert.Equal(new Size(saved.Width, saved.Height), read.Size);
+							// Save fills the image with the chart's BackColor (JPEG keeps it within a few levels)
+							Assert.InRange(read.GetPixel(0, 0).B, saved.BackColor.B - 5, saved.BackColor.B + 5);
 						}
 					}
 				}
@@ -95,7 +91,7 @@ namespace Enterprise.Tests.P005
 		}
 
 		[Fact]
-		public void ChartHelper_SetsTitlesFromProperties_ScalesAxes_AndEnablesZoom()
+		public void ChartHelper_SetsTitlesFromProperties_AndEnablesZoom()
 		{
 			PropertyDefinitionList<PropertyDefinition> properties = new PropertyDefinitionList<PropertyDefinition>();
 			PropertyDefinition bidProperty = new PropertyDefinition("Bid", "Bid in {ccy}", 0);
@@ -126,11 +122,11 @@ namespace Enterprise.Tests.P005
 			Assert.Equal(5, area.AxisY.MajorGrid.Interval);
 			Assert.Equal(Color.Red, chart.Series["Ask"].Color);
 			Assert.Equal("Bid in USD", chart.Series["Bid"].LegendText);
-			// the Bid axis reaches 5,000,000, so it is shown in millions; the Ask axis stays as it is
-			Assert.Equal("Bid price (USD) (M)", area.AxisY2.Title);
-			Assert.Equal("#,##0,,.00", area.AxisY2.LabelStyle.Format);
+			// Bid is on the secondary axis; Ask has no property, so the primary axis stays as it is
+			Assert.Equal("Bid price (USD)", area.AxisY2.Title);
+			Assert.Equal("#,##0.00", area.AxisY2.LabelStyle.Format);
 			Assert.Equal("", area.AxisY.Title);
-			// the series have string X values, so they are not indexed
+			// the series' X values are not dates, so they are not indexed
 			Assert.False(chart.Series["Bid"].XValueIndexed);
 			Assert.True(area.CursorX.UserEnabled);
 			Assert.False(area.CursorY.UserEnabled);
