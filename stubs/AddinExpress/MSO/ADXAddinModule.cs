@@ -73,15 +73,10 @@ namespace AddinExpress.MSO
         {
             foreach (object component in Components)
             {
-                ADXCommandBar commandBar = component as ADXCommandBar;
-                if (commandBar != null)
+                HostStrip strip = component as HostStrip;
+                if (strip != null)
                 {
-                    commandBar.Uninstall();
-                }
-                ADXRibbonTab ribbonTab = component as ADXRibbonTab;
-                if (ribbonTab != null)
-                {
-                    ribbonTab.Uninstall();
+                    strip.Uninstall();
                 }
             }
         }
@@ -133,13 +128,9 @@ namespace AddinExpress.MSO
             Form host = GetHostWindow(m_hostApplication);
             foreach (object component in Components)
             {
-                if (component is ADXRibbonTab)
+                if (component is HostStrip)
                 {
-                    ((ADXRibbonTab)component).Install(host);
-                }
-                else if (component is ADXCommandBar)
-                {
-                    ((ADXCommandBar)component).Install(host);
+                    ((HostStrip)component).Install(host);
                 }
             }
             Raise(AddinStartupComplete);

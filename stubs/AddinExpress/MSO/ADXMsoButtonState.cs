@@ -5,7 +5,6 @@ namespace AddinExpress.MSO
     public enum ADXMsoButtonState
     {
         adxMsoButtonUp = 0,
-        adxMsoButtonDown = -1,
-        adxMsoButtonMixed = 2
+        adxMsoButtonDown = -1
     }
 }

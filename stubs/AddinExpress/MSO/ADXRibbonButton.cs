@@ -2,32 +2,18 @@
 namespace AddinExpress.MSO
 {
     using System.ComponentModel;
-    using System.Drawing;
     using System.Windows.Forms;
 
     /// <summary>A ribbon button (optionally a toggle button): a tool strip button in the host window.</summary>
-    public class ADXRibbonButton : Component, IRibbonControl
+    public class ADXRibbonButton : HostButton, IRibbonControl
     {
-        private ToolStripButton m_item;
-        private bool m_pressed;
-
         public event ADXRibbonOnAction_EventHandler OnClick;
 
-        public ADXRibbonButton(IContainer container)
+        public ADXRibbonButton(IContainer container) : base(container)
         {
-            container.Add(this);
-            Image = -1;
         }
 
-        public string Caption { get; set; }
-
         public string Id { get; set; }
-
-        public int Image { get; set; }
-
-        public ImageList ImageList { get; set; }
-
-        public Color ImageTransparentColor { get; set; }
 
         public ADXRibbons Ribbons { get; set; }
 
@@ -39,57 +25,31 @@ namespace AddinExpress.MSO
 
         public bool Pressed
         {
-            get { return m_pressed; }
-            set
-            {
-                m_pressed = value;
-                if (m_item != null && m_item.Checked != value)
-                {
-                    m_item.Checked = value;
-                }
-            }
-        }
-
-        string IRibbonControl.Tag
-        {
-            get { return null; }
-        }
-
-        object IRibbonControl.Context
-        {
-            get { return null; }
-        }
-
-        /// <summary>The button as the host window shows it; a click raises OnClick.</summary>
-        public ToolStripItem HostItem
-        {
-            get { return m_item; }
+            get { return Checked; }
+            set { Checked = value; }
         }
 
         internal ToolStripItem CreateItem()
         {
-            m_item = new ToolStripButton(Caption);
-            m_item.Name = Id;
-            m_item.ToolTipText = SuperTip;
-            if (ImageList != null && Image >= 0 && Image < ImageList.Images.Count)
+            ToolStripButton item = CreateButton(Id, SuperTip);
+            if (item.Image != null && Size == ADXRibbonXControlSize.Large)
             {
-                m_item.Image = ImageList.Images[Image];
-                m_item.TextImageRelation = Size == ADXRibbonXControlSize.Large ? TextImageRelation.ImageAboveText : TextImageRelation.ImageBeforeText;
+                item.TextImageRelation = TextImageRelation.ImageAboveText;
             }
-            m_item.Checked = m_pressed;
-            m_item.Click += delegate
+            return item;
+        }
+
+        internal override void OnItemClick()
+        {
+            if (ToggleButton)
             {
-                if (ToggleButton)
-                {
-                    Pressed = !m_pressed;
-                }
-                ADXRibbonOnAction_EventHandler handler = OnClick;
-                if (handler != null)
-                {
-                    handler(this, this, m_pressed);
-                }
-            };
-            return m_item;
+                Pressed = !Pressed;
+            }
+            ADXRibbonOnAction_EventHandler handler = OnClick;
+            if (handler != null)
+            {
+                handler(this, this, Pressed);
+            }
         }
     }
 }

@@ -4,8 +4,5 @@ namespace AddinExpress.MSO
     /// <summary>The ribbon control that raised an action.</summary>
     public interface IRibbonControl
     {
-        string Id { get; }
-        string Tag { get; }
-        object Context { get; }
     }
 }
