@@ -19,18 +19,11 @@ namespace SpreadsheetGear
             return new Color((alpha & 0xFF) << 24 | (red & 0xFF) << 16 | (green & 0xFF) << 8 | (blue & 0xFF));
         }
 
-        public byte A { get { return (byte)(m_argb >> 24); } }
-
         public byte R { get { return (byte)(m_argb >> 16); } }
 
         public byte G { get { return (byte)(m_argb >> 8); } }
 
         public byte B { get { return (byte)m_argb; } }
-
-        public int ToArgb()
-        {
-            return m_argb;
-        }
 
         public static explicit operator Color(SpreadsheetGear.Drawing.Color colour)
         {

@@ -13,13 +13,7 @@ namespace SpreadsheetGear
 
         IRange this[string address] { get; }
 
-        int Row { get; }
-
-        int Column { get; }
-
         int RowCount { get; }
-
-        int ColumnCount { get; }
 
         /// <summary>The top-left cell's value (null when blank); setting writes every cell.</summary>
         object Value { get; set; }

@@ -10,8 +10,6 @@ namespace SpreadsheetGear
     {
         string Name { get; set; }
 
-        int Index { get; }
-
         IRange Range { get; }
 
         IRange Cells { get; }

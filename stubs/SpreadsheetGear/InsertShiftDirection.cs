@@ -7,7 +7,6 @@ namespace SpreadsheetGear
     /// </summary>
     public enum InsertShiftDirection
     {
-        Down,
-        Right
+        Down
     }
 }

@@ -5,14 +5,12 @@ using NPOI.SS.UserModel;
 namespace SpreadsheetGear
 {
     /// <summary>
-    /// Window settings of a sheet: with FreezePanes the first SplitRows rows and SplitColumns
-    /// columns stay in view.
+    /// Window settings of a sheet: with FreezePanes the first SplitRows rows stay in view.
     /// </summary>
     public class WindowInfo
     {
         private readonly ISheet m_sheet;
         private int m_splitRows;
-        private int m_splitColumns;
         private bool m_freezePanes;
 
         internal WindowInfo(ISheet sheet)
@@ -26,12 +24,6 @@ namespace SpreadsheetGear
             set { m_splitRows = value; Apply(); }
         }
 
-        public int SplitColumns
-        {
-            get { return m_splitColumns; }
-            set { m_splitColumns = value; Apply(); }
-        }
-
         public bool FreezePanes
         {
             get { return m_freezePanes; }
@@ -42,7 +34,7 @@ namespace SpreadsheetGear
         {
             if (m_freezePanes)
             {
-                m_sheet.CreateFreezePane(m_splitColumns, m_splitRows);
+                m_sheet.CreateFreezePane(0, m_splitRows);
             }
             else
             {

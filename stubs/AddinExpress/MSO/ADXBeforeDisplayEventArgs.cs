@@ -6,17 +6,7 @@ namespace AddinExpress.MSO
     /// <summary>Arguments of the alert an XLL module may suppress.</summary>
     public class ADXBeforeDisplayEventArgs : EventArgs
     {
-        private string m_text;
-
-        public ADXBeforeDisplayEventArgs(string text)
-        {
-            m_text = text;
-        }
-
-        public string Text
-        {
-            get { return m_text; }
-        }
+        public string Text { get; }
 
         public bool Handled { get; set; }
     }

@@ -4,16 +4,5 @@ namespace AddinExpress.MSO
     /// <summary>An Excel error value (#N/A, #VALUE! ...) handed to a worksheet function.</summary>
     public class ADXExcelError
     {
-        private string m_text;
-
-        public ADXExcelError(string text)
-        {
-            m_text = text;
-        }
-
-        public override string ToString()
-        {
-            return m_text;
-        }
     }
 }

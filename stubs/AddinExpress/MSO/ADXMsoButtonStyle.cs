@@ -5,8 +5,6 @@ namespace AddinExpress.MSO
     public enum ADXMsoButtonStyle
     {
         adxMsoButtonAutomatic = 0,
-        adxMsoButtonIcon = 1,
-        adxMsoButtonCaption = 2,
-        adxMsoButtonIconAndCaption = 3
+        adxMsoButtonIcon = 1
     }
 }

@@ -4,9 +4,6 @@ namespace AddinExpress.MSO
     /// <summary>The Office applications an add-in supports.</summary>
     public enum ADXOfficeHostApp
     {
-        ohaExcel = 1,
-        ohaWord = 2,
-        ohaOutlook = 4,
-        ohaPowerPoint = 8
+        ohaExcel = 1
     }
 }

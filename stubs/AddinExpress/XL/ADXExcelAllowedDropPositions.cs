@@ -6,8 +6,6 @@ namespace AddinExpress.XL
     public enum ADXExcelAllowedDropPositions
     {
         Left = 1,
-        Top = 2,
-        Right = 4,
-        Bottom = 8
+        Right = 4
     }
 }

@@ -27,12 +27,6 @@ namespace ExcelStandIn
             m_application = application;
         }
 
-        /// <summary>The loaded COM add-ins.</summary>
-        internal List<IDTExtensibility2> ComAddins
-        {
-            get { return m_addins; }
-        }
-
         /// <summary>Creates and connects (OnConnection) every COM add-in of the loaded assemblies.</summary>
         internal void Connect()
         {

@@ -30,16 +30,6 @@ namespace Microsoft.Office.Interop.Excel
             get { return new RangeClass((WorksheetClass)ActiveSheet, m_activeRow, m_activeColumn); }
         }
 
-        internal int ActiveRow
-        {
-            get { return m_activeRow; }
-        }
-
-        internal int ActiveColumn
-        {
-            get { return m_activeColumn; }
-        }
-
         /// <summary>Moves the active cell and raises SheetSelectionChange.</summary>
         internal void Select(WorksheetClass sheet, int row, int column)
         {

@@ -12,11 +12,6 @@ namespace Microsoft.Office.Interop.Excel
             m_window = window;
         }
 
-        public int Count
-        {
-            get { return 1; }
-        }
-
         public Window this[object Index]
         {
             get { return m_window; }

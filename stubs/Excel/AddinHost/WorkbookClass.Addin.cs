@@ -1,4 +1,4 @@
-// Excel stand-in, add-in part (h009): the workbook members an add-in calls (title, saved state, its window, closing).
+// Excel stand-in, add-in part (h009): the workbook members an add-in calls (title, saved state, its window).
 namespace Microsoft.Office.Interop.Excel
 {
     public partial class WorkbookClass
@@ -33,15 +33,6 @@ namespace Microsoft.Office.Interop.Excel
                     m_window = new WindowClass(this);
                 }
                 return m_window;
-            }
-        }
-
-        /// <summary>Closes the workbook (after WorkbookBeforeClose, which may cancel it).</summary>
-        public void Close(object SaveChanges, object Filename, object RouteWorkbook)
-        {
-            if (m_application.OnWorkbookBeforeClose(this))
-            {
-                ((WorkbooksClass)m_application.Workbooks).Remove(this);
             }
         }
     }

@@ -14,11 +14,6 @@ namespace Microsoft.Office.Interop.Excel
             return workbook;
         }
 
-        internal void Remove(WorkbookClass workbook)
-        {
-            m_workbooks.Remove(workbook);
-        }
-
         /// <summary>The active workbook: the last opened one whose window is visible (else the last one).</summary>
         internal WorkbookClass ActiveWorkbook
         {

@@ -3,10 +3,6 @@ namespace Microsoft.Office.Core
 {
     public enum MsoAppLanguageID
     {
-        msoLanguageIDInstall = 1,
-        msoLanguageIDUI = 2,
-        msoLanguageIDHelp = 3,
-        msoLanguageIDExeMode = 4,
-        msoLanguageIDUIPrevious = 5
+        msoLanguageIDUI = 2
     }
 }

@@ -6,7 +6,5 @@ namespace Microsoft.Office.Interop.Excel
         bool Visible { get; set; }
 
         Range ActiveCell { get; }
-
-        object ActiveSheet { get; }
     }
 }

@@ -5,8 +5,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     public partial interface Windows : IEnumerable
     {
-        int Count { get; }
-
         /// <summary>1-based index.</summary>
         Window this[object Index] { get; }
     }

@@ -8,7 +8,5 @@ namespace Microsoft.Office.Interop.Excel
         bool Saved { get; set; }
 
         Windows Windows { get; }
-
-        void Close(object SaveChanges, object Filename, object RouteWorkbook);
     }
 }

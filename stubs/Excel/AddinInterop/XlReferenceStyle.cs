@@ -3,7 +3,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     public enum XlReferenceStyle
     {
-        xlA1 = 1,
-        xlR1C1 = -4150
+        xlA1 = 1
     }
 }

@@ -15,8 +15,6 @@ namespace Microsoft.Office.Interop.Excel
 
         bool ScreenUpdating { get; set; }
 
-        string Version { get; }
-
         Microsoft.Office.Core.LanguageSettings LanguageSettings { get; }
 
         /// <summary>Evaluates a formula ("=name(args)", a reference, a constant) as a cell would.</summary>

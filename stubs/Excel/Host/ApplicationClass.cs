@@ -44,18 +44,6 @@ namespace Microsoft.Office.Interop.Excel
             get { return m_rtdHost; }
         }
 
-        /// <summary>Recalculates every sheet of every open workbook.</summary>
-        public void Calculate()
-        {
-            foreach (Workbook workbook in m_workbooks)
-            {
-                foreach (Worksheet sheet in workbook.Worksheets)
-                {
-                    sheet.Calculate();
-                }
-            }
-        }
-
         /// <summary>Ends the RTD servers (ServerTerminate), as Excel does on exit.</summary>
         public void Quit()
         {

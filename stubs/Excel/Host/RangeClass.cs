@@ -53,11 +53,6 @@ namespace Microsoft.Office.Interop.Excel
             get { return (m_lastRow - m_row + 1) * (m_lastColumn - m_column + 1); }
         }
 
-        public Worksheet Worksheet
-        {
-            get { return m_sheet; }
-        }
-
         public object this[object RowIndex, object ColumnIndex]
         {
             get { return new RangeClass(m_sheet, m_row + Convert.ToInt32(RowIndex) - 1, m_column + Convert.ToInt32(ColumnIndex) - 1); }

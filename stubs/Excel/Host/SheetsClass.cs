@@ -15,11 +15,6 @@ namespace Microsoft.Office.Interop.Excel
             m_workbook = workbook;
         }
 
-        public int Count
-        {
-            get { return m_sheets.Count; }
-        }
-
         public object this[object Index]
         {
             get

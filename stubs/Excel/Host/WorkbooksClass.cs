@@ -1,5 +1,4 @@
 // Excel stand-in: the open workbooks of the in-memory Excel.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -18,19 +17,6 @@ namespace Microsoft.Office.Interop.Excel
         public int Count
         {
             get { return m_workbooks.Count; }
-        }
-
-        public Workbook this[object Index]
-        {
-            get
-            {
-                string name = Index as string;
-                if (name != null)
-                {
-                    return m_workbooks.Find(w => string.Equals(w.Name, name, StringComparison.OrdinalIgnoreCase));
-                }
-                return m_workbooks[Convert.ToInt32(Index) - 1];
-            }
         }
 
         /// <summary>A new empty workbook ("Book1", "Book2", ...) with one sheet.</summary>

@@ -3,6 +3,5 @@ namespace Microsoft.Office.Interop.Excel
 {
     public partial interface Application : _Application
     {
-        event AppEvents_SheetCalculateEventHandler SheetCalculate;
     }
 }

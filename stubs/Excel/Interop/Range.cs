@@ -11,8 +11,6 @@ namespace Microsoft.Office.Interop.Excel
 
         int Count { get; }
 
-        Worksheet Worksheet { get; }
-
         /// <summary>Cells[row, column] relative to this range (1-based); a Range.</summary>
         object this[object RowIndex, object ColumnIndex] { get; }
 

@@ -5,8 +5,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     public partial interface Sheets : IEnumerable
     {
-        int Count { get; }
-
         /// <summary>1-based index or sheet name; the Worksheet object.</summary>
         object this[object Index] { get; }
     }

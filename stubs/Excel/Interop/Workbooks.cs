@@ -7,9 +7,6 @@ namespace Microsoft.Office.Interop.Excel
     {
         int Count { get; }
 
-        /// <summary>1-based index or workbook name.</summary>
-        Workbook this[object Index] { get; }
-
         Workbook Add(object Template);
     }
 }

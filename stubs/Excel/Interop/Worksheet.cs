@@ -10,7 +10,5 @@ namespace Microsoft.Office.Interop.Excel
 
         /// <summary>A1-style address ("B2", "A1:C3") or two corner Ranges.</summary>
         Range get_Range(object Cell1, object Cell2);
-
-        void Calculate();
     }
 }

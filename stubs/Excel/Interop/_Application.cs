@@ -5,14 +5,8 @@ namespace Microsoft.Office.Interop.Excel
     {
         Workbooks Workbooks { get; }
 
-        Workbook ActiveWorkbook { get; }
-
         object ActiveSheet { get; }
 
         WorksheetFunction WorksheetFunction { get; }
-
-        void Calculate();
-
-        void Quit();
     }
 }

@@ -23,10 +23,6 @@ namespace NSpring.Logging.Loggers {
             this.logName = logName;
         }
 
-        public string Source {
-            get { return source; }
-        }
-
         protected override void OnOpen() {
             try {
                 if (!EventLog.SourceExists(source)) {
