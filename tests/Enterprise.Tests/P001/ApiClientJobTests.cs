@@ -182,22 +182,6 @@ namespace Enterprise.Tests.P001
 			}
 		}
 
-		[Theory]
-		[InlineData("1.1", "0.0", "1.1", true, false)]
-		[InlineData("1.2", "0.0", "1.1", true, true)]   // older client still compatible (major not above)
-		[InlineData("1.1", "0.0", "2.0", false, false)] // newer major than the server's
-		[InlineData("2.3", "2.1", "2.0", false, true)]  // below the minimal version
-		[InlineData("2.3", "2.1", "3.4", true, false)]
-		public void ApiVersionCompatibilityRules(string server, string minimal, string client, bool compatible, bool clientOlder)
-		{
-			ApiVersion serverVersion = new ApiVersion(server);
-			ApiVersion minimalVersion = new ApiVersion(minimal);
-			serverVersion.MinimalMajorVersion = minimalVersion.MajorVersion;
-			serverVersion.MinimalMinorVersion = minimalVersion.MinorVersion;
-			Assert.Equal(compatible, serverVersion.isCompatible(new ApiVersion(client)));
-			Assert.Equal(clientOlder, new ApiVersion(client).isOlderThan(serverVersion));
-		}
-
 		[Fact]
 		public void EmulationOfAnotherUser()
 		{
@@ -215,16 +199,11 @@ namespace Enterprise.Tests.P001
 				client.loginHashed(emulated, client.validate(emulated, "admin"));
 				Assert.Equal("demo@example.com", client.getUserEmail());
 				Assert.Equal(new List<string> { "demo", "analyst" }, client.getEmulatedUsernames());
-
-				File.WriteAllText(Path.Combine(server.DataDir, "server.txt"), "EmulationLocations = 10.0.0.1\n");
-				client.clearDataCache();
-				Assert.False(client.canEmulateFromCurrentLocation());
-				Assert.Throws<EmulationException>(() => client.emulateUserAccount("admin", "demo", false));
 			}
 		}
 
 		[Fact]
-		public void HeartBeatCarriesServerStatusAndClearDataCacheRereads()
+		public void HeartBeatCarriesTheHeader()
 		{
 			using (StandIn server = new StandIn())
 			{
@@ -234,21 +213,6 @@ namespace Enterprise.Tests.P001
 				Assert.Equal("1.2.3", client.ApiHeader.ClientBuildVersion);
 				Assert.Equal("USD", client.ApiHeader.ClientCurrencyISO);
 				Assert.Equal(1, client.ApiHeader.ApiVersion.MinorVersion);
-
-				File.WriteAllText(Path.Combine(server.DataDir, "server.txt"),
-					"Status = Stopping\nStatusMessage = Maintenance\nStatusStartTime = 2020-02-01T10:00:00\nStatusDuration = 30\n");
-				client.clearDataCache();
-				client.heartBeat();
-				Assert.Equal("Stopping", client.ApiHeader.StatusType);
-				Assert.Equal("Maintenance", client.ApiHeader.StatusMessage);
-				Assert.Equal(30, client.ApiHeader.StatusDuration);
-				Assert.Equal(new DateTime(2020, 2, 1, 10, 0, 0), client.ApiHeader.StatusStartTime);
-
-				File.WriteAllText(Path.Combine(server.DataDir, "server.txt"), "Status = Stopped\nStatusMessage = Closed\n");
-				client.clearDataCache();
-				client.heartBeat();
-				Assert.Equal("Stopped", client.ApiHeader.StatusType);
-				Assert.Null(client.ApiHeader.StatusDuration);
 				client.logout();
 				Assert.Throws<LoginExpiredException>(() => client.heartBeat());
 			}

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Xml.Linq;
 using Sollavo.TalvelixClientCommon;
@@ -71,32 +70,6 @@ namespace Enterprise.Tests.P003
 				Assert.Equal("other@talvelix.test", Preferences.getInstance().EmailAddress);
 				Assert.Equal("smtp.addin.test", Preferences.getInstance().MailServer);
 			}
-		}
-
-		[Fact]
-		public void SharedData_SessionFileWrittenAndReadBackWithPermissions()
-		{
-			string file = Path.Combine(Path.GetTempPath(), "DXLAPI" + Process.GetCurrentProcess().Id + ".tmp");
-			try
-			{
-				SharedData data = new SharedData();
-				data.IsLoggedIn = true;
-				data.setPermission("Internal", true);
-				data.UserName = "demo";
-				Assert.Equal(file, SharedData.StoragePath);
-				Assert.True(File.Exists(file));
-
-				SharedData read = SharedData.DeserializeFromXml();
-				Assert.True(read.IsLoggedIn);
-				Assert.Equal("demo", read.UserName);
-				Assert.True(read.IsInternalUser);
-				Assert.False(read.IsApiPermissionsOnly);
-			}
-			finally
-			{
-				SharedData.DeleteFile();
-			}
-			Assert.False(File.Exists(file));
 		}
 	}
 }

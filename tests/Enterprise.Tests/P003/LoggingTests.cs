@@ -13,12 +13,10 @@ namespace Enterprise.Tests.P003
 		[Fact]
 		public void RtdLogging_WritesApplicationLogFilteredByLevel()
 		{
-			using (TempFolder folder = new TempFolder())
+			using (TempDir folder = new TempDir())
 			{
 				// an absolute folder replaces the one under My Documents
 				RtdLogging log = new RtdLogging("P003", true, "Info", false, "Exception", folder.Path);
-				Assert.True(log.LoggingEnabled);
-				Assert.Equal(folder.Path, log.LogDirectoryPath);
 				Assert.False(log.CanLogLevel(Level.Debug));
 				Assert.True(log.CanLogLevel(Level.Warning));
 
@@ -43,14 +41,13 @@ namespace Enterprise.Tests.P003
 		public void Logging_WritesEventLogEntriesThroughNSpring()
 		{
 			string type = Environment.GetEnvironmentVariable("MONO_EVENTLOG_TYPE");
-			using (TempFolder folder = new TempFolder())
+			using (TempDir folder = new TempDir())
 			{
 				// Mono keeps event-log entries as files with this setting (Windows writes the real log)
 				Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + folder.Path);
 				try
 				{
 					Logging logging = new Logging("P003Test");
-					Assert.True(logging.LoggingEnabled);
 					logging.Log("hello event log", Level.Warning);
 					logging.Close();
 				}

@@ -9,7 +9,7 @@ namespace Enterprise.Tests.P003
 	/// </summary>
 	internal sealed class PreferencesScope : IDisposable
 	{
-		private readonly TempFolder m_folder = new TempFolder();
+		private readonly TempDir m_folder = new TempDir();
 
 		public PreferencesScope()
 		{

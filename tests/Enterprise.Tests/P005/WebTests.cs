@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using System.Web;
 using System.Web.Mail;
@@ -94,41 +92,7 @@ namespace Enterprise.Tests.P005
 		[Fact]
 		public void EmailIsSentThroughSmtp()
 		{
-			List<string> messages = new List<string>();
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 25);
-			listener.Start();
-			Thread sink = new Thread(() =>
-			{
-				try
-				{
-					while (true)
-					{
-						using (TcpClient client = listener.AcceptTcpClient())
-						using (StreamReader reader = new StreamReader(client.GetStream(), Encoding.ASCII))
-						using (StreamWriter writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { AutoFlush = true, NewLine = "\r\n" })
-						{
-							writer.WriteLine("220 sink");
-							string line;
-							while ((line = reader.ReadLine()) != null)
-							{
-								string verb = line.Split(' ')[0].ToUpperInvariant();
-								if (verb == "DATA")
-								{
-									writer.WriteLine("354 go");
-									StringBuilder data = new StringBuilder();
-									while ((line = reader.ReadLine()) != null && line != ".") data.AppendLine(line);
-									lock (messages) messages.Add(data.ToString());
-									writer.WriteLine("250 queued");
-								}
-								else if (verb == "QUIT") { writer.WriteLine("221 bye"); break; }
-								else writer.WriteLine("250 ok");
-							}
-						}
-					}
-				}
-				catch (Exception) { }
-			}) { IsBackground = true };
-			sink.Start();
+			SmtpSink sink = new SmtpSink(25);
 			try
 			{
 				Assert.True(Email.sendEmail("to@example.invalid", "from@example.invalid", null, null, "Plain subject", "plain body", "127.0.0.1"));
@@ -138,8 +102,9 @@ namespace Enterprise.Tests.P005
 			}
 			finally
 			{
-				listener.Stop();
+				sink.Dispose();
 			}
+			List<string> messages = sink.Messages;
 			Assert.Equal(2, messages.Count);
 			Assert.Contains("Subject: Plain subject", messages[0]);
 			Assert.Contains("plain body", messages[0]);

@@ -128,6 +128,36 @@ namespace Enterprise.Tests.P008
         }
 
         [Fact]
+        public void FullTestShowsTheValuesOfTheServer()
+        {
+            var server = new TalvelixApiServer.ApiServer();
+            string url = "http://127.0.0.1:" + FreePort();
+            server.Start(new Uri(url).Port, Path.Combine(AdminToolHarness.Dir, "data"));
+            // the remembered login the RTD server starts with (else it asks in a modal dialog)
+            var registry = new Sollavo.TalvelixRtdServer.RegistryHelper();
+            string savedUser = registry.UserName, savedHash = registry.PasswordHash;
+            try
+            {
+                registry.UserName = "demo";
+                registry.PasswordHash = new Sollavo.TalvelixApiClient.ApiClient(url, 20000).validate("demo", "demo");
+                // the RTD server reads the saved settings
+                m_tool.Get<TextBox>("txtApiUrl").Text = url;
+                m_tool.Click("btnSaveRtdLocalConfig");
+                m_tool.Run(() => m_tool.Click("btnRunTest"), () => m_tool.Get<Button>("btnRunTest").Enabled);
+            }
+            finally
+            {
+                registry.UserName = savedUser;
+                registry.PasswordHash = savedHash;
+                server.Stop();
+            }
+            string log = m_tool.Get<TextBox>("txtMessage").Text;
+            Assert.Contains("RTD Instrument Name = Microsoft Corp", log);
+            Assert.Contains("RTD Exchange Rate = 1.3205", log);
+            Assert.Contains("---Caldera Toolkit connection test completed---", log);
+        }
+
+        [Fact]
         public void TestLogCopiesToTheClipboardAndClears()
         {
             var log = m_tool.Get<TextBox>("txtMessage");

@@ -1,9 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
@@ -36,9 +32,7 @@ namespace Enterprise.Tests.P008
         [Fact]
         public void SupportEmailGoesToTheSupportAddressWithTheInstallLog()
         {
-            var sink = new TcpListener(IPAddress.Loopback, 0);
-            sink.Start();
-            int port = ((IPEndPoint)sink.LocalEndpoint).Port;
+            var sink = new SmtpSink();
             string config = Path.GetTempFileName();
             string installLog = Path.Combine(Path.GetTempPath(), "TalvelixInstall.log");
             bool ownLog = !File.Exists(installLog);
@@ -46,14 +40,11 @@ namespace Enterprise.Tests.P008
             // sending stores the address and mail server in the user's Preferences.xml: put it back afterwards
             string preferences = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Caldera Toolkit", "Preferences.xml");
             string savedPreferences = File.Exists(preferences) ? File.ReadAllText(preferences) : null;
-            var mail = new StringBuilder();
-            var server = new Thread(() => receive(sink, mail)) { IsBackground = true };
             AppDomain domain = null;
             try
             {
                 File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><system.net><mailSettings><smtp><network host=\"127.0.0.1\" port=\""
-                                          + port + "\"/></smtp></mailSettings></system.net></configuration>");
-                server.Start();
+                                          + sink.Port + "\"/></smtp></mailSettings></system.net></configuration>");
                 domain = AppDomain.CreateDomain("SupportEmail", null, new AppDomainSetup
                 {
                     ApplicationBase = AdminToolHarness.Dir,
@@ -63,51 +54,20 @@ namespace Enterprise.Tests.P008
                 string[] dialogs = sender.Send("user@127.0.0.1");
 
                 Assert.Equal(new[] { "|Message sent succesfully" }, dialogs);
-                Assert.True(server.Join(10000));
                 string supportAddress = XDocument.Load(AdminToolHarness.AddinConfigPath).Root.Element("SupportEmail").Value;
-                Assert.Contains("RCPT TO:<" + supportAddress + ">", mail.ToString());
-                Assert.Contains("Subject: Caldera Toolkit Support Enquiry", mail.ToString());
-                Assert.Contains("name=TalvelixInstall.log", mail.ToString());
+                string mail = Assert.Single(sink.Messages);
+                Assert.Contains("RCPT TO:<" + supportAddress + ">", mail);
+                Assert.Contains("Subject: Caldera Toolkit Support Enquiry", mail);
+                Assert.Contains("name=TalvelixInstall.log", mail);
             }
             finally
             {
                 if (domain != null) AppDomain.Unload(domain);
-                sink.Stop();
+                sink.Dispose();
                 File.Delete(config);
                 if (ownLog) File.Delete(installLog);
                 if (savedPreferences != null) File.WriteAllText(preferences, savedPreferences);
             }
-        }
-
-        /// <summary>A one-message SMTP sink: the whole dialogue lands in the builder.</summary>
-        private static void receive(TcpListener sink, StringBuilder mail)
-        {
-            try
-            {
-                using (TcpClient client = sink.AcceptTcpClient())
-                using (var reader = new StreamReader(client.GetStream()))
-                using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
-                {
-                    writer.WriteLine("220 sink");
-                    bool data = false;
-                    string line;
-                    while ((line = reader.ReadLine()) != null)
-                    {
-                        lock (mail) mail.AppendLine(line);
-                        if (data)
-                        {
-                            if (line != ".") continue;
-                            data = false;
-                            writer.WriteLine("250 queued");
-                        }
-                        else if (line.StartsWith("DATA")) { data = true; writer.WriteLine("354 go on"); }
-                        else if (line.StartsWith("QUIT")) { writer.WriteLine("221 bye"); return; }
-                        else writer.WriteLine("250 ok");
-                    }
-                }
-            }
-            catch (SocketException) { }
-            catch (ObjectDisposedException) { }
         }
     }
 }

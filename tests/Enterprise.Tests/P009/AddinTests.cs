@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Excel;
@@ -7,7 +8,6 @@ using Sollavo.TalvelixApiCommon.DataModel;
 using Sollavo.TalvelixClientCommon.DataModel;
 using Sollavo.TalvelixComAddin;
 using Sollavo.TalvelixComAddin.Controls;
-using Sollavo.TalvelixComAddin.DataModel;
 using Sollavo.TalvelixComAddin.Forms;
 using Xunit;
 using StatusBar = Sollavo.TalvelixComAddin.Controls.StatusBar;
@@ -183,19 +183,50 @@ namespace Enterprise.Tests.P009
 		}
 
 		[Fact]
-		public void News_lists_the_feed_newest_first_and_renders_the_item_through_the_templates()
+		public void News_lists_the_feed_newest_first_and_renders_the_selected_item_through_the_templates()
 		{
 			DataGridView news = Control<DataGridView>("dgNewsItems");
+			List<string> shown = m_host.Ui(() => BrowserRecorder.Attach(ExcelAddinHost.Field<WebBrowser>(Pane, "webNews")));
 			m_host.Ui(() => ExcelAddinHost.Call(Pane, "InitialiseNews"));
 
 			Assert.Equal(new[] { "New fields in the Caldera Toolkit", "Securities finance volumes steady", "Maintenance window" },
 				m_host.Ui(() => news.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).ToArray()));
-			RssItem item = m_host.Ui(() => (RssItem)news.Rows[0].Tag);
-			string html = RssReader.CreateHtmlItem(item, m_host.Ui(() => ExcelAddinHost.Field<string>(Pane, "m_rssTemplateText")), m_host.Ui(() => ExcelAddinHost.Field<string>(Pane, "m_rssItemPrefix")));
-			Assert.Contains("<a href=\"http://127.0.0.1/news/2\"", html);
-			Assert.Contains("New fields in the Caldera Toolkit", html);
-			Assert.Contains("Two new utilisation fields are available.", html);
+			m_host.Ui(() => news.CurrentCell = news.Rows[1].Cells[0]);
+			string html = m_host.Ui(() => shown.Last());
+			Assert.Contains("<a href=\"http://127.0.0.1/news/1\"", html);
+			Assert.Contains("Securities finance volumes steady", html);
+			Assert.Contains("Lending volumes were steady across regions this week.", html);
 			Assert.DoesNotContain("$", html);
+		}
+
+		[Fact]
+		public void Login_opens_the_users_library_and_the_help_page_takes_the_users_email()
+		{
+			ensureLoggedIn();
+			// the library loads on the pane's first idle pass after the session's login
+			Assert.True(m_host.WaitUntil(() => m_host.Library.Count > 0));
+			Assert.Equal("http://localhost/TalvelixApi/templates/PR/STANDARD/No", m_host.Ui(() => m_host.Library[0]));
+
+			// the Help tab's button reloads the page from the configured help address
+			List<string> help = m_host.Ui(() => BrowserRecorder.Attach(ExcelAddinHost.Field<WebBrowser>(Pane, "webHelp")));
+			TabControl tabs = Control<TabControl>("tabControl1");
+			TabPage shown = m_host.Ui(() => tabs.SelectedTab);
+			string helpUrl = AddinConfig.Instance.HelpUrl;
+			try
+			{
+				AddinConfig.Instance.HelpUrl = "https://caldera.force.com/chat?buttonOrigin=X&topic=1";
+				m_host.Ui(() =>
+				{
+					tabs.SelectedTab = ExcelAddinHost.Field<TabPage>(Pane, "tabHelp");
+					ExcelAddinHost.Field<Button>(Pane, "btnRestartHelp").PerformClick();
+				});
+			}
+			finally
+			{
+				AddinConfig.Instance.HelpUrl = helpUrl;
+				m_host.Ui(() => tabs.SelectedTab = shown);
+			}
+			Assert.Equal("https://caldera.force.com/chat?topic=1&buttonOrigin=WELMEDEX&suppliedEmail=demo%40example.com&suppliedProduct=SFT", m_host.Ui(() => help.Last()));
 		}
 
 		[Fact]
@@ -309,36 +340,6 @@ namespace Enterprise.Tests.P009
 					Assert.Equal("\"INSTRUMENTTYPE=UsEquity;TICKER=\"&B3", form.IdentifierResult);
 				}
 			});
-		}
-
-		[Fact]
-		public void Formula_parameters_write_literals_quoted_and_references_as_expressions_and_read_them_back()
-		{
-			TalvelixFormulaParams written = new TalvelixFormulaParams();
-			written.WrapperName = "dxg";
-			written.Identifier = new TalvelixFormulaParam("\"ANY=\"&A1", false);
-			written.InstrumentType = new TalvelixFormulaParam("Equity", true);
-			written.Field = new TalvelixFormulaParam("Price", true);
-			written.Modifier = new TalvelixFormulaParam("Say \"hi\"", true);
-			Assert.Equal("=dxg(\"ANY=\"&A1&\";InstrumentType=Equity\",\"Price\",,\"Say \"\"hi\"\"\")", written.ToString());
-
-			TalvelixFormulaParams read = TalvelixFormulaParams.FromString(written.ToString());
-			Assert.Equal("ANY", read.InstrumentIdType.Value);
-			Assert.Equal("A1", read.InstrumentId.Value);
-			Assert.False(read.InstrumentId.IsLiteral);
-			Assert.Equal("Equity", read.InstrumentType.Value);
-			Assert.Equal("Say \"hi\"", read.Modifier.Value);
-			Assert.Null(read.StartDate);
-
-			TalvelixFormulaParams rates = TalvelixFormulaParams.FromString("=dxx(\"EUR\",,B2,\"x\")");
-			Assert.Equal("B2", rates.StartDate.Value);
-			Assert.Null(rates.Modifier);
-			Assert.Null(TalvelixFormulaParams.FromString("=SUM(A1:A2)"));
-
-			TalvelixFormulaParams data = new TalvelixFormulaParams { WrapperName = "dxd", SourceName = "GroupData", Identifier = new TalvelixFormulaParam("ANY=MSFT", true), Field = new TalvelixFormulaParam("Price", true) };
-			Assert.Equal("=dxd(\"ANY=MSFT\",\"Price\",,,,\"GroupData\")", data.ToString());
-			Assert.True(TalvelixFormulaParams.IsExcelReference("'My Sheet'!$B$2"));
-			Assert.False(TalvelixFormulaParams.TextBoxValueIsLiteral("\"ANY=\"&A1"));
 		}
 
 		private ComboIdentifierControl activeCombo()

@@ -46,6 +46,8 @@ namespace Enterprise.Tests.P009
 
 		public readonly int Port = freePort();
 		public readonly List<string> Dialogs = new List<string>();
+		/// <summary>The addresses the pane's Library tab is sent to, from before the first login on.</summary>
+		public readonly List<string> Library;
 		public TalvelixApiServer.ApiServer Server;
 		public ApplicationClass App;
 		public Form Window;
@@ -83,6 +85,7 @@ namespace Enterprise.Tests.P009
 			m_uiThread.Start();
 			Assert.True(m_started.WaitOne(60000), "Excel stand-in did not start");
 			if (m_startError != null) throw m_startError;
+			Library = Ui(() => BrowserRecorder.Attach(Field<WebBrowser>(Pane, "webTemplates")));
 		}
 
 		public AddinModule Module

@@ -82,6 +82,22 @@ namespace Enterprise.Tests.P010
 		}
 
 		[Fact]
+		public void Saved_cells_reattach_without_a_query_and_latest_ones_are_asked_again()
+		{
+			using (RtdTestHost host = new RtdTestHost())
+			{
+				host.Start();
+				// a workbook saved with RTD values: Excel connects its cells with getNewValues false and keeps their values
+				bool getNewValues = false;
+				Array latest = name("MSFT"), dated = RtdTestHost.Topic("GroupData", "2020-01-30", "Price", "TICKER", "MSFT");
+				Assert.Null(host.Rtd.ConnectData(101, ref latest, ref getNewValues));
+				Assert.Null(host.Rtd.ConnectData(102, ref dated, ref getNewValues));
+				Assert.Equal("Microsoft Corp", host.WaitFor(101));
+				Assert.False(host.Values.ContainsKey(102));
+			}
+		}
+
+		[Fact]
 		public void Bad_topics_show_the_validation_texts()
 		{
 			using (RtdTestHost host = new RtdTestHost())

@@ -1,12 +1,12 @@
 using System;
 using System.IO;
 
-namespace Enterprise.Tests.P005
+namespace Enterprise.Tests
 {
 	/// <summary>A temporary folder removed on Dispose.</summary>
 	sealed class TempDir : IDisposable
 	{
-		public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p005_" + Guid.NewGuid().ToString("N"));
+		public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tests_" + Guid.NewGuid().ToString("N"));
 
 		public TempDir() { Directory.CreateDirectory(Path); }
 
