@@ -331,6 +331,7 @@ namespace Enterprise.Tests.P009
 			ApiDataDefinition search = FieldConfig.getInstance(false).MethodDefinitions.findDataDefinitionSet("GroupData").findDataDefinitionByNamespace("Search");
 			m_host.Ui(() =>
 			{
+				Preferences.getInstance().InstrumentQueryType = 0;   // the first type, whatever an earlier test selected
 				using (GenericDataIdentifierForm form = new GenericDataIdentifierForm(null, search, "TICKER=MSFT", false))
 				{
 					Assert.Equal("INSTRUMENTTYPE=UsEquity;TICKER=MSFT", form.IdentifierResult);
