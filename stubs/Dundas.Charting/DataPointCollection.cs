@@ -17,6 +17,19 @@ namespace Dundas.Charting.WebControl
             get { return m_points.Count; }
         }
 
+        /// <summary>
+        /// Appends a point with these Y values; a string X value becomes its axis label.
+        /// Returns the new point's index.
+        /// </summary>
+        public int AddXY(object xValue, params double[] yValues)
+        {
+            DataPoint point = new DataPoint();
+            point.YValues = yValues;
+            if (xValue is string) point.AxisLabel = (string)xValue;
+            m_points.Add(point);
+            return m_points.Count - 1;
+        }
+
         public IEnumerator<DataPoint> GetEnumerator()
         {
             return m_points.GetEnumerator();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using Dundas.Charting.WebControl;
 using ICSharpCode.SharpZipLib.Zip;
 using Sollavo.Util.Charts;
@@ -21,6 +22,7 @@ namespace Enterprise.Tests.P005
 			"<AxisStyles><AxisStyle Name=\"yaxis\" StartFromZero=\"false\" /></AxisStyles></ChartAreaStyle></ChartAreaStyles>" +
 			"<SeriesStyles><SeriesStyle><Name>Bid</Name><Colour>0,128,255</Colour><Width>3</Width><Type>column</Type>" +
 			"<LineStyle>dash</LineStyle><YAxis>secondary</YAxis>" +
+			"<AxisValueMaps><AxisValueMap><Remove Value=\" 00:00\"/><Replace OldValue=\"^2024-\" NewValue=\"\"/></AxisValueMap></AxisValueMaps>" +
 			"</SeriesStyle></SeriesStyles>" +
 			"<ChartLegendStyles><ChartLegendStyle Name=\"default\" Enabled=\"false\"/></ChartLegendStyles>" +
 			"</ChartStyle></ChartStyles></ChartStyleConfig>";
@@ -45,7 +47,10 @@ namespace Enterprise.Tests.P005
 				ChartStyle style = ChartStyleConfig.getInstance().ChartStyles.Find("prices");
 
 				Chart chart = MakeChart("Prices");
+				chart.Series["Bid"].Points.AddXY("2024-03-11 00:00", 2100);
+				chart.Series["Ask"].Points.AddXY("2024-03-11 00:00", 2110);
 				DundasChartStyleHelper.ApplyChartStyle(chart, style);
+				DundasChartStyleHelper.ApplyChartValueMappings(chart, style);
 
 				Assert.Equal(ChartImageType.Jpeg, chart.ImageType);
 				Assert.Equal(Color.FromArgb(255, 255, 224).ToArgb(), chart.BackColor.ToArgb());
@@ -61,6 +66,9 @@ namespace Enterprise.Tests.P005
 				Assert.Equal(AxisType.Secondary, bid.YAxisType);
 				// series styles match by position: the second series keeps its own settings
 				Assert.Equal(SeriesChartType.Line, chart.Series["Ask"].Type);
+				// the map removes, then replaces, in the Bid label; the Ask series has no style
+				Assert.Equal("03-11", chart.Series["Bid"].Points.First().AxisLabel);
+				Assert.Equal("2024-03-11 00:00", chart.Series["Ask"].Points.First().AxisLabel);
 				Assert.False(chart.Legend.Enabled);
 
 				MemoryStream zip = new MemoryStream();
@@ -112,6 +120,16 @@ namespace Enterprise.Tests.P005
 
 			helper.applyDefaultSettings(template, chart);
 			helper.applyPropertySettings(chart);
+			// a second area's primary-axis series counts towards the first area's Y axis
+			chart.ChartAreas.Add("Volume");
+			chart.Series.Add("Volume").ChartArea = "Volume";
+			chart.ChartAreas[0].AxisY.LabelStyle.Format = "0.00";
+			double[][] values = { new[] { 2100, 2300, 2450, 2500, 2600.0 }, new[] { 410, 412.5, 415, 416, 417.3 }, new[] { 8e5, 1.2e6, 2e6, 2.5e6, 3.1e6 } };
+			for (int s = 0; s < 3; s++)
+			{
+				chart.Series[s].XValueType = ChartValueTypes.Date;
+				foreach (double value in values[s]) chart.Series[s].Points.AddXY("2024-03-11", value);
+			}
 			helper.applyDataDependentFormatting(chart, true, true);
 			ChartDefinition definition = new ChartDefinition();
 			definition.ChartAreaDefinitions.Add(new ChartAreaDefinition { Name = "default", ChartZoom = ChartZoomType.XAxis, XAxisViewMinSize = 7, XAxisViewMinSizeType = ChartMinSizeType.Days });
@@ -123,10 +141,17 @@ namespace Enterprise.Tests.P005
 			Assert.Equal(Color.Red, chart.Series["Ask"].Color);
 			Assert.Equal("Bid in USD", chart.Series["Bid"].LegendText);
 			// Bid is on the secondary axis; Ask has no property, so the primary axis stays as it is
-			Assert.Equal("Bid price (USD)", area.AxisY2.Title);
-			Assert.Equal("#,##0.00", area.AxisY2.LabelStyle.Format);
-			Assert.Equal("", area.AxisY.Title);
-			// the series' X values are not dates, so they are not indexed
+			// Bid is on the secondary axis and scales it to thousands; the primary axis, with Ask and Volume,
+			// scales to millions; the Volume area keeps its axes
+			Assert.Equal("Bid price (USD) (K)", area.AxisY2.Title);
+			Assert.Equal("#,##0,.00", area.AxisY2.LabelStyle.Format);
+			Assert.Equal(" (M)", area.AxisY.Title);
+			Assert.Equal("0,,.00", area.AxisY.LabelStyle.Format);
+			Assert.Equal("", chart.ChartAreas["Volume"].AxisY.Title);
+			// all series are dates with five points each, so they are indexed, until one has a point more
+			Assert.True(chart.Series["Volume"].XValueIndexed);
+			chart.Series["Ask"].Points.AddXY("2024-03-12", 418);
+			helper.applyDataDependentFormatting(chart, true, false);
 			Assert.False(chart.Series["Bid"].XValueIndexed);
 			Assert.True(area.CursorX.UserEnabled);
 			Assert.False(area.CursorY.UserEnabled);
