@@ -25,7 +25,7 @@ namespace Dundas.Charting.WebControl
         {
             DataPoint point = new DataPoint();
             point.YValues = yValues;
-            if (xValue is string) point.AxisLabel = (string)xValue;
+            point.AxisLabel = xValue as string;
             m_points.Add(point);
             return m_points.Count - 1;
         }

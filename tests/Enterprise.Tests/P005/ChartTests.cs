@@ -140,7 +140,6 @@ namespace Enterprise.Tests.P005
 			Assert.Equal(5, area.AxisY.MajorGrid.Interval);
 			Assert.Equal(Color.Red, chart.Series["Ask"].Color);
 			Assert.Equal("Bid in USD", chart.Series["Bid"].LegendText);
-			// Bid is on the secondary axis; Ask has no property, so the primary axis stays as it is
 			// Bid is on the secondary axis and scales it to thousands; the primary axis, with Ask and Volume,
 			// scales to millions; the Volume area keeps its axes
 			Assert.Equal("Bid price (USD) (K)", area.AxisY2.Title);
