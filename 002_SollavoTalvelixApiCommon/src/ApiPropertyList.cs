@@ -76,7 +76,7 @@ namespace Sollavo.TalvelixApiCommon
                 m_itemList.Add(property);
 
                 // Make sure codename doesn't conflict with any other ApiProperty.
-                string codeName = property.CodeName.ToUpper();
+                string codeName = property.CodeName == null ? null : property.CodeName.ToUpper();
                 if (!string.IsNullOrEmpty(codeName) && !m_items.ContainsKey(codeName) && !m_codeItems.ContainsKey(codeName))
                 {
                     m_codeItems.Add(codeName, property);
