@@ -120,16 +120,17 @@ namespace Sollavo.TalvelixApiCommon
         }
 
         /// <summary>
-        /// When a minimal major version is set, each number is checked on its own. With a minimum
-        /// of 2.5, the version 3.0 fails because 0 &lt; 5. Without a minimum, any version whose
-        /// major number is at most this one's passes.
+        /// When a minimal major version is set, the version must be at least the minimal version.
+        /// With a minimum of 2.5, the version 3.0 passes and 2.4 fails. Without a minimum, any version
+        /// whose major number is at most this one's passes.
         /// </summary>
         public bool isCompatible(ApiVersion other)
         {
             bool result = false;
             if (MinimalMajorVersion > 0)
             {
-                result = (other.MajorVersion >= MinimalMajorVersion && other.MinorVersion >= MinimalMinorVersion);
+                result = (other.MajorVersion > MinimalMajorVersion
+                    || (other.MajorVersion == MinimalMajorVersion && other.MinorVersion >= MinimalMinorVersion));
             }
             else
             {

@@ -160,6 +160,10 @@ namespace Enterprise.Tests.P001
 				ApiVersion version = client.getApiVersion();
 				Assert.Equal("1.1", version.ToString());
 				Assert.True(version.isCompatible(new ApiVersion("1.1")));
+				// with a minimum of 2.5, a newer major version passes whatever its minor number
+				ApiVersion minimal = new ApiVersion("3.0") { MinimalMajorVersion = 2, MinimalMinorVersion = 5 };
+				Assert.True(minimal.isCompatible(new ApiVersion("3.0")));
+				Assert.False(minimal.isCompatible(new ApiVersion("2.4")));
 				Assert.False(new ApiVersion("1.1").isOlderThan(version));
 
 				Assert.Equal(new DateTime(2020, 1, 31), client.getLatestDataDate());
