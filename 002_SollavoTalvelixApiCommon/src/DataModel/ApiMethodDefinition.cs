@@ -19,7 +19,7 @@ namespace Sollavo.TalvelixApiCommon.DataModel
         private String m_namespace;
         private String m_defaultDefinitionNamespace;
 
-        private Dictionary<String, ApiDataDefinition> m_dataDefinitions;
+        private Dictionary<String, ApiDataDefinition> m_dataDefinitions = new Dictionary<String, ApiDataDefinition>();
         private String m_displayName;
         private String m_description;
         private String m_codeName;
