@@ -151,18 +151,15 @@ namespace Sollavo.TalvelixApiCommon.DataModel
             // first, check the endDateOffset
             DateTime endDate = latestDate;
             DateTime fromDate = latestDate; ;
-            // A named end date replaces the offset entirely here. EndDateOffset is ignored
-            // whenever NamedEndDate is set.
-            if (m_namedEndDate == NamedDate.NONE)
+            // The EndDateOffset is applied first, and a named end date then rolls that date
+            // back to the last month, quarter or year end.
+            if (m_endDateOffsetPeriod != null)
             {
-                if (m_endDateOffsetPeriod != null)
-                {
-                    endDate = m_endDateOffsetPeriod.getToDateRange(latestDate, false).To;
-                }
+                endDate = m_endDateOffsetPeriod.getToDateRange(latestDate, false).To;
             }
-            else
+            if (m_namedEndDate != NamedDate.NONE)
             {
-                endDate = getNamedDate(m_namedEndDate, latestDate);
+                endDate = getNamedDate(m_namedEndDate, endDate);
             }
 
             // With no duration, fromDate stays equal to latestDate, so the range runs from
