@@ -471,9 +471,9 @@ namespace Sollavo.TalvelixApiCommon {
         }
 
         //Used to communicate between clients on the same LAN
-        if (enableLanOverride) {
-          // The proxy is only applied when enableLanOverride is set; otherwise the request uses
-          // the default proxy and the proxy argument is ignored.
+        if (enableLanOverride || proxy != null) {
+          // A supplied proxy is always applied; with enableLanOverride set, a null proxy sends the
+          // request directly instead of through the default proxy.
           httpWebRequest.Proxy = proxy;
         }
 
