@@ -17,13 +17,15 @@ namespace Sollavo.TalvelixApiCommon
         public PropertyFilter() { }
 
         /// <summary>
-        /// IsNumericValue and SupportsComplexFilters are not copied, so they are false on the copy.
+        /// IsNumericValue and SupportsComplexFilters are copied along with the other fields.
         /// </summary>
         public PropertyFilter(PropertyFilter other) : base(other)
         {
             m_name = other.m_name;
             m_displayName = other.m_displayName;
             m_description = other.m_description;
+            m_isNumericValue = other.m_isNumericValue;
+            m_supportsComplexFilters = other.m_supportsComplexFilters;
             foreach (KeyValuePair<string, string> item in other.m_availableValues)
             {
                 m_availableValues.Add(item.Key, item.Value);
