@@ -236,6 +236,10 @@ namespace Sollavo.TalvelixClientCommon.DataModel
                 {
                     m_mailServer = value;
                 }
+                else
+                {
+                    m_mailServer = null;
+                }
             }
         }
 
