@@ -114,7 +114,7 @@ namespace Sollavo.TalvelixClientCommon
         /// </summary>
         public void RefreshLoggers()
         {
-            m_logger = createLogger();
+            m_logger = createLogger() ?? m_logger;
 
             if (m_logger != null)
             {
