@@ -72,8 +72,8 @@ namespace Sollavo.TalvelixClientCommon
         /// </summary>
         private string[] m_addresses;
         /// <summary>
-        /// Index of the address in use. It starts at zero, is never reset, and equals
-        /// m_addresses.Length once every address has failed.
+        /// Index of the address in use. It starts at zero, equals m_addresses.Length once every
+        /// address has failed, and returns to zero when the proxy is set up again after that.
         /// </summary>
         private int m_addressPosition;
         private RtdLoginFactory m_loginFactory;
@@ -159,18 +159,18 @@ namespace Sollavo.TalvelixClientCommon
 
         public ApiWebServiceProxyType CurrentProxyType
         {
-            // In integration mode m_loginDetails must already be set. DoNotUseProxy outranks the
-            // manual proxy, and unset flags mean Default.
+            // In integration mode, no platform login (no m_loginDetails) means Default. DoNotUseProxy
+            // outranks the manual proxy, and unset flags mean Default.
             get
             {
                 ApiWebServiceProxyType pType = ApiWebServiceProxyType.Default;
                 if (m_rtdLocalConfig.IsIntegrationMode)
                 {
-                    if (m_loginDetails.DoNotUseProxyEnabled.HasValue && m_loginDetails.DoNotUseProxyEnabled.Value)
+                    if (m_loginDetails != null && m_loginDetails.DoNotUseProxyEnabled.HasValue && m_loginDetails.DoNotUseProxyEnabled.Value)
                     {
                         pType = ApiWebServiceProxyType.ForceNoProxy;
                     }
-                    else if (m_loginDetails.ManualProxyEnabled.HasValue)
+                    else if (m_loginDetails != null && m_loginDetails.ManualProxyEnabled.HasValue)
                     {
                         if (m_loginDetails.ManualProxyEnabled.Value)
                         {
@@ -278,6 +278,10 @@ namespace Sollavo.TalvelixClientCommon
                             // Reads from m_addressPosition, so a repeated setup resumes at the
                             // address reached by earlier failovers.
                             m_addresses = proxyAddressStr.Split(URI_SEP_CHAR);
+                            if (m_addressPosition >= m_addresses.Length)
+                            {
+                                m_addressPosition = 0;
+                            }
                             OnLogMessage(Level.Info, String.Format("Set proxy Address {0}", m_addresses[m_addressPosition]));
                             Proxy = new WebProxy(m_addresses[m_addressPosition]);
                             // Must follow the assignment above because it writes credentials onto
@@ -327,6 +331,10 @@ namespace Sollavo.TalvelixClientCommon
                     if (!String.IsNullOrEmpty(proxyAddressStr))
                     {
                         m_addresses = proxyAddressStr.Split(URI_SEP_CHAR);
+                        if (m_addressPosition >= m_addresses.Length)
+                        {
+                            m_addressPosition = 0;
+                        }
                         OnLogMessage(Level.Info, String.Format("Set proxy Address {0}", m_addresses[m_addressPosition]));
                         Proxy = new WebProxy(m_addresses[m_addressPosition]);
                         getStoredCredentials();
@@ -341,7 +349,7 @@ namespace Sollavo.TalvelixClientCommon
 
             // Runs after the switch so credentials from login details replace any stored ones
             // applied by getStoredCredentials.
-            if (!String.IsNullOrEmpty(m_loginDetails.ProxyUserName))
+            if (Proxy != null && !String.IsNullOrEmpty(ProxyAddress) && m_loginDetails != null && !String.IsNullOrEmpty(m_loginDetails.ProxyUserName))
             {
                 m_proxyDomain = m_loginDetails.ProxyDomain;
                 m_proxyUser = m_loginDetails.ProxyUserName;
@@ -483,9 +491,9 @@ namespace Sollavo.TalvelixClientCommon
                                 else
                                 {
                                     OnLogMessage(Level.Warning, "Proxy Authentication cancelled");
-                                    // Cancelled is above Pass, so the loop ends without another
-                                    // attempt and without an exception.
+                                    // No further attempt is made; the caller gets an exception.
                                     m_currentState = ApiWebServiceInitState.Cancelled;
+                                    throw new ProxyConnectionException("Proxy authentication required. User has cancelled this request!");
                                 }
                             }
                             else

@@ -143,8 +143,25 @@ namespace Enterprise.Tests.P003
 		}
 
 		[Fact]
+		public void ProxyAuthenticationCancelled_FailsTheConnection()
+		{
+			using (LoopbackHttp proxy = new LoopbackHttp(requireBasicAuth))
+			using (new DialogDriver<ProxyCredentials>(dialog => dialog.DialogResult = DialogResult.Cancel))
+			{
+				ProxyHelper helper = helperFor(config(manualProxy(proxy.Url)));
+				Assert.Throws<ProxyConnectionException>(() => helper.InitialiseConnection(API_URL));
+			}
+		}
+
+		[Fact]
 		public void IntegrationMode_ProxyAndCredentialsFromLastKnownLogin()
 		{
+			using (LoopbackHttp server = new LoopbackHttp(head => "200 OK"))
+			{
+				// before any platform login the connection goes through the default proxy
+				helperFor(config("<IsIntegrationMode>true</IsIntegrationMode>")).InitialiseConnection(server.Url + "/TalvelixApi/Api.asmx");
+				Assert.Single(server.Requests);
+			}
 			string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Caldera", "logindetails.xml");
 			string saved = File.Exists(file) ? File.ReadAllText(file) : null;
 			using (LoopbackHttp proxy = new LoopbackHttp(requireBasicAuth))
