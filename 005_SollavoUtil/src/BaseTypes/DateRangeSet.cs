@@ -11,8 +11,8 @@ namespace Sollavo.Util.BaseTypes
     {
         /// <summary>
         /// This instance is shared and mutable. The subtraction and intersection operators return
-        /// it when their result is empty, so adding to a set that came from them changes it for
-        /// every caller.
+        /// a new set when their result is empty, so adding to a set that came from them does not
+        /// change this one.
         /// </summary>
         public static readonly DateRangeSet Empty = new DateRangeSet();
 
@@ -444,8 +444,8 @@ namespace Sollavo.Util.BaseTypes
         {
             DateRangeSet drsResult = new DateRangeSet();
 
-            // Subtracting nothing returns a copy, not the same instance. The loop below, though,
-            // can return the shared Empty set.
+            // Subtracting nothing returns a copy, not the same instance. The loop below also
+            // returns a new set.
             if (bdr2 == null || bdr2.Count == 0)
             {
                 var clone = bdr1.Clone() as DateRangeSet;
@@ -473,9 +473,6 @@ namespace Sollavo.Util.BaseTypes
                 if (drResult != DateRange.NullRange)
                     drsResult.Add(drResult, true);
             }
-            // An empty result returns the shared Empty instance, not a new set.
-            if (drsResult.Count == 0)
-                return Empty;
             return drsResult;
         }
 
@@ -520,10 +517,6 @@ namespace Sollavo.Util.BaseTypes
                 }
             }
 
-            if (resultantSet.Count == 0)
-            {
-                return Empty;
-            }
             return resultantSet;
         }
 

@@ -75,6 +75,9 @@ namespace Enterprise.Tests.P005
 			Assert.Equal(new DateRange(D(3, 1), D(3, 13)), set[1]);
 			Assert.True(set.Contains(D(3, 20)));
 			Assert.False(set.Contains(D(3, 15)));
+			// subtracting all of it gives a set of its own: adding to that leaves DateRangeSet.Empty empty
+			(set - new DateRange(D(1, 1), D(12, 31))).Add(D(3, 1));
+			Assert.Empty(DateRangeSet.Empty);
 
 			DateRangeSet unmerged = new DateRangeSet();
 			unmerged.Add(new DateRange(D(3, 1), D(3, 5)), false);
