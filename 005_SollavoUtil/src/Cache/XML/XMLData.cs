@@ -140,7 +140,8 @@ namespace Sollavo.Util.Cache.XML
                         if (!string.IsNullOrEmpty(order))
                         {
                             // An unparsable order string leaves Ascending in place.
-                            Enum.TryParse(order, out sortOrder);
+                            if (!Enum.TryParse(order, out sortOrder))
+                                sortOrder = XmlSortOrder.Ascending;
                         }
 
                         var comparer = node.getSortComparer(m_context, sortOrder);
