@@ -318,13 +318,19 @@ namespace Sollavo.Util.Cache.XML
         }
 
         /// <summary>
-        /// Cache-only lookup that never fetches. Unlike load, it neither takes the cache lock nor
-        /// checks for a missing source config.
+        /// Cache-only lookup that never fetches. Unlike load, it does not take the cache lock, and
+        /// it returns null for a missing source config.
         /// </summary>
         public XMLData getCachedData(XMLDataKey dataKey)
         {
             XMLData xmlData = null;
             XMLDataSourceConfig config = XMLDataConfig.getInstance().getXMLConfig(dataKey.Namespace);
+
+            if (config == null)
+            {
+                return null;
+            }
+
             string sourceKey = getSourceKey(config, dataKey);
             Cache cache = getCache(config, false);
 
@@ -385,36 +391,39 @@ namespace Sollavo.Util.Cache.XML
                         DateTime now = DateTime.UtcNow;
                         List<CacheKey> uncachedKeys = new List<CacheKey>();
 
-                        foreach (CacheKey key in cache.Keys)
+                        lock (cache)
                         {
-                            CacheItem cacheItem = cache[key];
-
-                            if (forceClear || (cacheItem != null && cacheItem.LastRefreshTime + TimeSpan.FromSeconds(sourceConfig.DataFrequency) <= now))
+                            foreach (CacheKey key in cache.Keys)
                             {
-                                if (sourceConfig.AutoRefreshCache)
+                                CacheItem cacheItem = cache[key];
+
+                                if (forceClear || (cacheItem != null && cacheItem.LastRefreshTime + TimeSpan.FromSeconds(sourceConfig.DataFrequency) <= now))
                                 {
-                                    dataKeysToRefresh.Add(key.DataKey);
-                                }
-                                else
-                                {
-                                    uncachedKeys.Add(key);
+                                    if (sourceConfig.AutoRefreshCache)
+                                    {
+                                        dataKeysToRefresh.Add(key.DataKey);
+                                    }
+                                    else
+                                    {
+                                        uncachedKeys.Add(key);
+                                    }
                                 }
                             }
-                        }
 
-                        if (uncachedKeys.Count > 0)
-                        {
-                            LogHelper.log(string.Format("Removing {0} {1} items from cache", uncachedKeys.Count, sourceConfigName), LogLevel.INFO);
+                            if (uncachedKeys.Count > 0)
+                            {
+                                LogHelper.log(string.Format("Removing {0} {1} items from cache", uncachedKeys.Count, sourceConfigName), LogLevel.INFO);
 
-                            // When any entry of a non-refreshing source is stale, the whole cache
-                            // is cleared, fresh entries included. The removals that follow then
-                            // find nothing.
-                            cache.Clear();
-                        }
+                                // When any entry of a non-refreshing source is stale, the whole cache
+                                // is cleared, fresh entries included. The removals that follow then
+                                // find nothing.
+                                cache.Clear();
+                            }
 
-                        foreach (CacheKey key in uncachedKeys)
-                        {
-                            cache.Remove(key);
+                            foreach (CacheKey key in uncachedKeys)
+                            {
+                                cache.Remove(key);
+                            }
                         }
                     }
                 }
