@@ -72,14 +72,14 @@ namespace Sollavo.Util.Cache.XML {
             string x_str = x as string;
             string y_str = y as string;
             if ((x_str != null) && (y_str != null)) {
-               int x_index = x_str.IndexOf(SearchCode, StringComparison.OrdinalIgnoreCase);
-               int y_index = y_str.IndexOf(SearchCode, StringComparison.OrdinalIgnoreCase);
+               int x_index = x_str.IndexOf(SearchCode ?? string.Empty, StringComparison.OrdinalIgnoreCase);
+               int y_index = y_str.IndexOf(SearchCode ?? string.Empty, StringComparison.OrdinalIgnoreCase);
                // A value that starts with SearchCode sorts before one that does not (IndexOf
                // returns -1 or a later position). Example: with "ab", "abc" comes before "cab".
                // Otherwise the strings are ordered as plain strings.
-               if ((x_index == 0) && (x_index < y_index)) {
+               if ((x_index == 0) && (y_index != 0)) {
                   comparison = -1;
-               } else if ((y_index == 0) && (y_index < x_index)) {
+               } else if ((y_index == 0) && (x_index != 0)) {
                   comparison = 1;
                } else {
                   comparison = x_str.CompareTo(y_str);
