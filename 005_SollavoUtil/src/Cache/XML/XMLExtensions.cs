@@ -97,6 +97,12 @@ namespace Sollavo.Util.Cache.XML
                 XText text = xobj as XText;
                 if (text != null) return "/" + text.Parent.AncestorsAndSelf().InDocumentOrder().Select(e => NameWithPredicate(e)).StrCat("/") + (text.Parent.Nodes().OfType<XText>().Count() == 1 ? "text()" : "text()[" + (text.NodesBeforeSelf().OfType<XText>().Count() + 1) + "]");
 
+                XComment comm = xobj as XComment;
+                if (comm != null) return "/" + comm.Parent.AncestorsAndSelf().InDocumentOrder().Select(e => NameWithPredicate(e)).StrCat("/") + (comm.Parent.Nodes().OfType<XComment>().Count() == 1 ? "comment()" : "comment()[" + (comm.NodesBeforeSelf().OfType<XComment>().Count() + 1) + "]");
+
+                XProcessingInstruction pi = xobj as XProcessingInstruction;
+                if (pi != null) return "/" + pi.Parent.AncestorsAndSelf().InDocumentOrder().Select(e => NameWithPredicate(e)).StrCat("/") + (pi.Parent.Nodes().OfType<XProcessingInstruction>().Count() == 1 ? "processing-instruction()" : "processing-instruction()[" + (pi.NodesBeforeSelf().OfType<XProcessingInstruction>().Count() + 1) + "]");
+
             }
             return null;
         }
