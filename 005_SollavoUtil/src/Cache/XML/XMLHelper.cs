@@ -109,7 +109,7 @@ namespace Sollavo.Util.Cache.XML
                             foreach (XMLDataNodeConfig nodeCfg in xmlSource.Nodes)
                             {
                                 string nodeXPath = getNodeXPath(nodeCfg.Path);
-                                if (xpath.StartsWith(nodeXPath) && nodeXPath.Length > len)
+                                if (xpath.StartsWith(nodeXPath) && (xpath.Length == nodeXPath.Length || xpath[nodeXPath.Length] == '/') && nodeXPath.Length > len)
                                 {
                                     len = nodeXPath.Length;
                                     currentNode = nodeCfg;
@@ -272,7 +272,7 @@ namespace Sollavo.Util.Cache.XML
                             if (nameSpace == property.Namespace && properties.Contains(property.Name) && dataProvider.isValidProperty(key, property.Namespace, property.Name))
                             {
                                 // Records are shared across keys and properties, so a name seen
-                                // twice at the same index makes Add throw.
+                                // twice at the same index keeps the last value.
                                 for (int i = 0; i < maxIndex; i++)
                                 {
                                     Dictionary<string, object> record;
@@ -296,7 +296,7 @@ namespace Sollavo.Util.Cache.XML
                                         break;
                                     }
 
-                                    record.Add(property.Name, value);
+                                    record[property.Name] = value;
 
 
                                     LogHelper.log(string.Format("{0} - {1} - {2}", i, property.Name, value), LogLevel.INFO);
