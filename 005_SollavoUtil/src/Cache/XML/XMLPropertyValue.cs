@@ -57,7 +57,7 @@ namespace Sollavo.Util.Cache.XML {
          if (aggregate) {
             // For aggregate reads the index is set past the range so that every value is
             // collected.
-            index = xDataNodeList.Count;
+            index = int.MaxValue;
          }
 
          // see if we have the value at this index
