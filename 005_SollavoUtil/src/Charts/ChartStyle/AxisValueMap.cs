@@ -7,17 +7,16 @@ using System.Xml.Serialization;
 namespace Sollavo.Util.Charts.ChartStyle
 {
     /// <summary>
-    /// Lists axis values to remove and values to replace. Both lists are created only by their
-    /// setters, so reading a property on an instance that was never deserialised or set throws
-    /// NullReferenceException.
+    /// Lists axis values to remove and values to replace. Both lists start empty and are
+    /// replaced by their setters.
     /// </summary>
     [XmlInclude(typeof(AxisMapRemoveValue))]
     [XmlInclude(typeof(AxisMapReplaceValue))]
     [XmlRoot("AxisValueMap")]
     public class AxisValueMap
     {
-        private List<AxisMapRemoveValue>    m_removeValues;
-        private List<AxisMapReplaceValue>   m_replaceValues;
+        private List<AxisMapRemoveValue>    m_removeValues = new List<AxisMapRemoveValue>();
+        private List<AxisMapReplaceValue>   m_replaceValues = new List<AxisMapReplaceValue>();
 
         public AxisValueMap()
         { }
