@@ -153,10 +153,10 @@ namespace Sollavo.Util.Charts.ChartStyle
 
             if (style.SeriesStyles != null && style.SeriesStyles.Count > 0)
             {
-                for (int s = 0; s < style.SeriesStyles.Count; s++)
+                for (int s = 0; s < style.SeriesStyles.Count && s < chart.Series.Count; s++)
                 {
                     SeriesStyle ss = style.SeriesStyles.SeriesStyles[s];
-                    // This indexes chart.Series by the style's position without checking Count.
+                    // This indexes chart.Series by the style's position. Extra styles are skipped.
                     Series ser = chart.Series[s];
 
                     // A null style stops all further series, not just this one.
