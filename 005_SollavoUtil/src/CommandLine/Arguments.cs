@@ -39,10 +39,10 @@ namespace Sollavo.Util.CommandLine
             {
                 // Look for new parameters (-,/ or --) and a
                 // possible enclosed value (=,:)
-                Parts = Spliter.Split(Txt,3);
+                Parts = (Txt.StartsWith("-") || Txt.StartsWith("/")) ? Spliter.Split(Txt,3) : new string[] { Txt };
 
                 // "-a" gives 2 parts, "-a=b" gives 3, and a bare word gives 1. A bare word that
-                // contains ":" splits instead of being taken as a value.
+                // contains ":" is kept whole and taken as a value.
                 switch(Parts.Length)
                 {
                 // Found a value (for the last parameter 
