@@ -26,6 +26,7 @@ namespace Sollavo.Util.CommandLine
 
         private Process p;
         private object m_processLock = new object();
+        private object m_runLock = new object();
         #endregion
 
         #region  Public Properties
@@ -125,14 +126,22 @@ namespace Sollavo.Util.CommandLine
                 Logger.Open();
             }
 
-            lock (m_processLock)
+            lock (m_runLock)
             {
-                p = Process.Start(p_info);
+                lock (m_processLock)
+                {
+                    p = Process.Start(p_info);
+                }
+
+                // Stderr is read on a separate thread while stdout is drained, so a full
+                // buffer on either pipe cannot block the child.
+                System.IO.StreamReader stdErr = p.StandardError;
+                string sError = null;
+                System.Threading.Thread errorReader = new System.Threading.Thread(() => sError = stdErr.ReadToEnd());
+                errorReader.Start();
 
                 // Will read the output until it is exhausted
                 string sOutputLine = string.Empty;
-                // Stdout is drained completely before stderr is read. A child that fills its
-                // stderr buffer while stdout is still open can block both processes.
                 while ((sOutputLine = p.StandardOutput.ReadLine()) != null)
                 {
                     if (Logger != null)
@@ -141,8 +150,8 @@ namespace Sollavo.Util.CommandLine
                     }
                 }
 
-                // Will block until the process exits, and then read errors (if any)
-                string sError = p.StandardError.ReadToEnd();
+                // Will block until all error output (if any) has been read
+                errorReader.Join();
 
                 p.WaitForExit();
 
@@ -193,8 +202,8 @@ namespace Sollavo.Util.CommandLine
             {
                 lock (m_processLock)
                 {
-                    // Shares a lock with runLocalExecutable, which holds it until the process
-                    // exits. A kill from another thread therefore waits for the run to finish.
+                    // Shares a lock with runLocalExecutable, which holds it only while starting
+                    // the process, so a kill from another thread can stop a running process.
                     if (p != null && p.HasExited == false)
                     {
                         try

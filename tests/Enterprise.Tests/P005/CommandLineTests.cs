@@ -43,6 +43,11 @@ namespace Enterprise.Tests.P005
 			Assert.Equal(new[] { "out1", "out2" }, output.Lines);
 			Assert.Equal("bad", Assert.Single(errors.Lines).Trim());
 
+			// a child that fills the error pipe before it ends its output still finishes
+			ExecutableRunner noisy = new ExecutableRunner("/bin", "sh", null, null, "-c \"head -c 100000 /dev/zero >&2; echo done\"");
+			Assert.True(System.Threading.Tasks.Task.Run(() => noisy.runExecutable()).Wait(20000));
+			Assert.Equal(100000, noisy.Error.Length);
+
 			ExecutableRunner ok = new ExecutableRunner("/bin", "sh", null, null, "-c \"exit 0\"");
 			Assert.True(ok.runExecutable());
 			Assert.Equal(0, ok.ExitCode);
