@@ -262,11 +262,12 @@ namespace Sollavo.Util.Configuration
                 XmlReaderSettings xmlReaderSettings = new XmlReaderSettings();
                 // Each top-level node read is appended as outer XML, rebuilding the document text
                 // from the stream.
-                XmlReader xmlReader = XmlReader.Create(uri.AbsoluteUri);
-
-                while (xmlReader.Read())
+                using (XmlReader xmlReader = XmlReader.Create(uri.AbsoluteUri))
                 {
-                    xml += xmlReader.ReadOuterXml();
+                    while (xmlReader.Read())
+                    {
+                        xml += xmlReader.ReadOuterXml();
+                    }
                 }
             }
             catch (Exception e)
