@@ -34,11 +34,12 @@ namespace Sollavo.Util.Enums
                     {
                         // Case is ignored, so "red" and "Red" both resolve. An enum with names
                         // that differ only by case makes Add throw.
-                        s_mapping = new Dictionary<string, T>(StringComparer.OrdinalIgnoreCase);
+                        Dictionary<string, T> mapping = new Dictionary<string, T>(StringComparer.OrdinalIgnoreCase);
                         foreach (object enumValue in Enum.GetValues(enumType))
                         {
-                            s_mapping.Add(enumValue.ToString(), (T)enumValue);
+                            mapping.Add(enumValue.ToString(), (T)enumValue);
                         }
+                        System.Threading.Volatile.Write(ref s_mapping, mapping);
                     }
                 }
                 finally
