@@ -82,7 +82,7 @@ namespace Sollavo.Util.Layout
 
 		public override int GetHashCode()
 		{
-			return m_area.GetHashCode();
+			return m_area.Location.GetHashCode();
 		}
 
 		public int CompareTo(Object obj)
