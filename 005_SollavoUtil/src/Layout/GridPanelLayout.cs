@@ -391,7 +391,7 @@ namespace Sollavo.Util.Layout
 			int startRow = startPosition.Row;
 			int startCol = startPosition.Col;
 
-			Size size = layoutable.getPreferredSize();
+			Size size = getPreferredLayoutableSize(layoutable);
 			int rowSpan = 1;
 			int colSpan = getRequiredCols(size.Width);
 
