@@ -50,8 +50,8 @@ namespace Sollavo.Util.RSS
                     List<RssItem> newItemCollection = getRssItems(rssFeedConfig);
                     currentItemCollection.Clear();
                     currentItemCollection.AddRange(newItemCollection);
-                    // Set only after a successful read, so a failed feed is tried again on the
-                    // next call, after the longer delay that ReadErrorOccurred adds.
+                    // Also set after a failed read, so a failed feed is tried again only
+                    // after the longer delay that ReadErrorOccurred adds.
                     rssFeedConfig.LastReadTime = DateTime.Now;
                     rssFeedConfig.ReadErrorOccurred = false;
                 }
@@ -60,6 +60,7 @@ namespace Sollavo.Util.RSS
             {
                 // The old items are kept. A failure on the first read leaves an empty list.
                 rssFeedConfig.ReadErrorOccurred = true;
+                rssFeedConfig.LastReadTime = DateTime.Now;
                 // dont do anything - if there is an existing collection of useful RSS items build them
                 // some other methods will be responsible for logging the IO error - either here or elsewhere
             }
