@@ -10,7 +10,7 @@ namespace Sollavo.Util.Roles
 	{
 		private RoleAccess m_roleAccessConfig;
 		private List<string> m_adminUserPermissions;
-		private Dictionary<Int32, bool> m_roleHasAccess = new Dictionary<Int32, bool>();
+		private Dictionary<string, bool> m_roleHasAccess = new Dictionary<string, bool>();
 		private bool m_loggedInUserIsSuperuser;
 		private bool m_loggedInUserIsBlocked;
 
@@ -43,10 +43,8 @@ namespace Sollavo.Util.Roles
 			{
 				qualifiedName = pageName + RoleAccess.QUALIFIER + controlName;
 			}
-			// Keyed by the string hash, so two names with the same hash share one cached answer.
-			Int32 hash = qualifiedName.GetHashCode();
-
-			if (!m_roleHasAccess.ContainsKey(hash))
+			// Keyed by the qualified name itself, so each name has its own cached answer.
+			if (!m_roleHasAccess.ContainsKey(qualifiedName))
 			{
 				BaseRoleItem roleItem = m_roleAccessConfig.Find(qualifiedName);
 
@@ -66,9 +64,9 @@ namespace Sollavo.Util.Roles
 						}
 					}
 				}
-				m_roleHasAccess.Add(hash, hasAccess);
+				m_roleHasAccess.Add(qualifiedName, hasAccess);
 			}
-			return m_roleHasAccess[hash];
+			return m_roleHasAccess[qualifiedName];
 		}
 	}
 }
