@@ -30,7 +30,7 @@ namespace Sollavo.Util.Serialization
 
         public static T deserializeFromString<T>(string value)
         {
-            var obj = JsonConvert.DeserializeObject<T>(value);
+            var obj = JsonConvert.DeserializeObject<T>(value, s_settings);
             return obj;
         }
 
