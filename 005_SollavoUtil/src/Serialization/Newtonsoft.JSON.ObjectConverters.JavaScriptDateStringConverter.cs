@@ -25,7 +25,9 @@ namespace Sollavo.Util.Serialization
                 if (dateValue.TimeOfDay.TotalSeconds == 0)
                 {
                     date = dateValue.ToString("MMM dd yyyy");
-                    writer.WriteValue(string.Format("new Date({0})", date));
+                    writer.WriteStartConstructor("Date");
+                    writer.WriteValue(date);
+                    writer.WriteEndConstructor();
                     return;
                 }
 
@@ -41,6 +43,11 @@ namespace Sollavo.Util.Serialization
             if (reader.TokenType == JsonToken.Null)
             {
                 throw new Exception("Cannot convert null value to DateTime.");
+            }
+
+            if (reader.TokenType == JsonToken.String || reader.TokenType == JsonToken.Date)
+            {
+                return m_isoDateTimeConverter.ReadJson(reader, objectType, existingValue, serializer);
             }
 
             if (reader.TokenType != JsonToken.StartConstructor || string.Compare(reader.Value.ToString(), "Date", StringComparison.Ordinal) != 0)
