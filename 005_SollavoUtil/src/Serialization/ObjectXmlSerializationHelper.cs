@@ -317,7 +317,7 @@ namespace Sollavo.Util.Serialization
         {
             using (var aStoreStream = createTextWriter(isolatedStorageFolder, path))
             {
-                var serializer = createXmlSerializer(extraTypes);
+                var serializer = createXmlSerializer(extraTypes, serializableObject);
                 serializer.Serialize(aStoreStream, serializableObject);
             }
         }
