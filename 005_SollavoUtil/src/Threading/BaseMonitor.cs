@@ -154,7 +154,10 @@ namespace Sollavo.Util.Threading
                 // monitoring; later checks see firstTime false.
                 m_timerThread = null;
                 m_firstTime = false;
-                startTimer(TimerPeriod);
+                if (TimerPeriod != TimeSpan.Zero)
+                {
+                    startTimer(TimerPeriod);
+                }
                 Lock.releaseLock(this);
             }
         }
