@@ -279,9 +279,10 @@ namespace Sollavo.Util.Threading
                         }
                         catch (ThreadAbortException tae)
                         {
-                            // ResetAbort cancels the abort, so this worker keeps looping after an
-                            // aborted callback.
-                            Thread.ResetAbort();
+                            // ResetAbort cancels an abort not raised by Reset, so this worker keeps
+                            // looping after an aborted callback.
+                            if (!"Reset".Equals(tae.ExceptionState))
+                                Thread.ResetAbort();
                         }
                         catch (Exception e)
                         {
