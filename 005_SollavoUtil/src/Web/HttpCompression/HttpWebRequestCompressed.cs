@@ -31,18 +31,20 @@ namespace Sollavo.Util.Web.HttpCompression
         public override Stream GetRequestStream()
         {
             //get the compressed
-            Stream stream = CompressionHelper.getStreamBasedOnCompressionPreferences( m_request.GetRequestStream(), CompressionMode.Compress);
+            Stream probe = CompressionHelper.getStreamBasedOnCompressionPreferences(Stream.Null, CompressionMode.Compress);
             // Content-Encoding is chosen by the stream type the helper returned. Deflate is the
             // default, so it is the usual branch.
-            if (stream is GZipStream)
+            if (probe is GZipStream)
             {
                 this.Headers.Add(CompressionHelper.CONTENT_ENCODING, CompressionHelper.GZIP);
             }
-            else if (stream is DeflateStream)
+            else if (probe is DeflateStream)
             {
                 this.Headers.Add(CompressionHelper.CONTENT_ENCODING, CompressionHelper.DEFLATE);
             }
+            probe.Dispose();
 
+            Stream stream = CompressionHelper.getStreamBasedOnCompressionPreferences( m_request.GetRequestStream(), CompressionMode.Compress);
             return stream;
         }
 
