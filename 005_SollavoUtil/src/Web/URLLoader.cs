@@ -134,7 +134,8 @@ namespace Sollavo.Util.Web
 
             LogHelper.log(string.Format("Begin loading URL: Id {0}, URL {1}", requestItem.Id, webRequest.RequestUri.ToString()), LogLevel.DEBUG);
 
-            webRequest.BeginGetResponse(BeginGetResponseCallback, new WebRequestAsyncState { WebRequest = webRequest, RequestItem = requestItem, ResponseCallback = responseCallback, StartTime = DateTime.Now });
+            IAsyncResult asyncResult = webRequest.BeginGetResponse(BeginGetResponseCallback, new WebRequestAsyncState { WebRequest = webRequest, RequestItem = requestItem, ResponseCallback = responseCallback, StartTime = DateTime.Now });
+            ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, (s, timedOut) => { if (timedOut) webRequest.Abort(); }, null, webRequest.Timeout, true);
         }
 
         private static HttpWebRequest CreateHttpWebRequest(string url, string httpMethod, string contentType)
@@ -188,6 +189,7 @@ namespace Sollavo.Util.Web
             System.Net.WebResponse webResponse = null;
             Stream responseStream = null;
             WebRequestAsyncState state = null;
+            bool callbackInvoked = false;
 
             try
             {
@@ -195,6 +197,7 @@ namespace Sollavo.Util.Web
                 webResponse = state.WebRequest.EndGetResponse(asyncResult);
 
                 responseStream = webResponse.GetResponseStream();
+                callbackInvoked = true;
 
                 // The callback must finish reading the stream before returning, because the stream
                 // and response are closed immediately afterwards.
@@ -217,19 +220,19 @@ namespace Sollavo.Util.Web
                     LogHelper.log(e);
                 }
 
-                if (state != null)
-                    state.ResponseCallback(new WebRequestCallbackState(e, state.StartTime));
-                else
+                if (state == null)
                     throw;
+                if (!callbackInvoked)
+                    state.ResponseCallback(new WebRequestCallbackState(e, state.StartTime));
             }
             catch (Exception ex)
             {
                 LogHelper.log(ex);
 
-                if (state != null)
-                    state.ResponseCallback(new WebRequestCallbackState(ex, state.StartTime));
-                else
+                if (state == null)
                     throw;
+                if (!callbackInvoked)
+                    state.ResponseCallback(new WebRequestCallbackState(ex, state.StartTime));
             }
             finally
             {
