@@ -292,9 +292,10 @@ namespace Caldera.ShellHandler
 
     public Arguments(string[] args) : this()
     {
-      // Splits off a leading "-", "--" or "/" and the first ":" or " = " separator. The limit of 3
+      // Splits off a leading "-", "--" or "/" and the first ":" or "=" separator (spaces around "="
+      // allowed). The limit of 3
       // keeps later colons in the value, so "/proxy:host:8080" gives "", "proxy" and "host:8080".
-      Regex parser = new Regex(@"^-{1,2}|^/| = |:",
+      Regex parser = new Regex(@"^-{1,2}|^/|\s*=\s*|:",
           RegexOptions.IgnoreCase | RegexOptions.Compiled);
       // Strips one optional quote from each end, so "'my pass'" becomes my pass.
       Regex remover = new Regex(@"^['""]?(.*?)['""]?$",
@@ -308,7 +309,7 @@ namespace Caldera.ShellHandler
         {
           // One part is a bare value, two a switch with no value, and three a switch with its
           // value.
-          string[] parts = parser.Split(tmp, 3);
+          string[] parts = (tmp.StartsWith("-") || tmp.StartsWith("/")) ? parser.Split(tmp, 3) : new string[] { tmp };
 
           switch (parts.Length)
           {
