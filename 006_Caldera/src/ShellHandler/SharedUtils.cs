@@ -377,7 +377,7 @@ namespace Caldera.ShellHandler
                 {
                     // Ignore it
                 }
-                if (!found && !string.IsNullOrEmpty(GetLocalAssembliesPath(CalderaApplication.Rtd)))
+                if (!found && Directory.Exists(GetLocalAssembliesPath(CalderaApplication.Rtd)))
                 {
                     found = true;
                 }
@@ -750,7 +750,7 @@ namespace Caldera.ShellHandler
 
             object deserialized = null;
 
-            using (MemoryStream ms = new MemoryStream(Encoding.ASCII.GetBytes(xml)))
+            using (MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
             {
                 ms.Seek(0, SeekOrigin.Begin);
                 SoapFormatter soapFormatter = new SoapFormatter();
