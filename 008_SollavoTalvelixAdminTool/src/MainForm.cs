@@ -850,9 +850,9 @@ namespace Sollavo.TalvelixAdminTool
                 RtdLocalConfig.Instance.EventLogEnabled = chkEventLogEnabled.Checked;
                 // The level is stored by Level.Name, the same string that populateLogLevel passes
                 // to Level.GetLevel when loading.
-                RtdLocalConfig.Instance.LogEventLogLevel = ((Level)cboLogEventLogLevel.SelectedItem).Name;
+                RtdLocalConfig.Instance.LogEventLogLevel = cboLogEventLogLevel.SelectedItem != null ? ((Level)cboLogEventLogLevel.SelectedItem).Name : RtdLocalConfig.Instance.LogEventLogLevel;
                 RtdLocalConfig.Instance.LogFileEnabled = chkLogFileEnabled.Checked;
-                RtdLocalConfig.Instance.LogFileLevel = ((Level)cboLogFileLevel.SelectedItem).Name;
+                RtdLocalConfig.Instance.LogFileLevel = cboLogFileLevel.SelectedItem != null ? ((Level)cboLogFileLevel.SelectedItem).Name : RtdLocalConfig.Instance.LogFileLevel;
 
                 RtdLocalConfig.Instance.EnableLanOverride = chkOverrideLanSettings.Checked;
                 RtdLocalConfig.Instance.EnableManualPac = radManualPac.Checked;
