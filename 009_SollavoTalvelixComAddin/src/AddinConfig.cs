@@ -319,7 +319,7 @@ namespace Sollavo.TalvelixComAddin
             itemsNode.Add(new XText(Environment.NewLine));
 
             // add all the current helpful links
-            foreach (FeedItem element in AddinConfig.Instance.FeedItems)
+            foreach (FeedItem element in AddinConfig.Instance.FeedItems ?? new BindingList<FeedItem>())
             {
                 // Both attributes come from each item. A null Url or DisplayName makes the
                 // XAttribute constructor throw, and the save is abandoned before the file is
