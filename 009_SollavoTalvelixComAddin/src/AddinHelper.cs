@@ -2038,11 +2038,12 @@ namespace Sollavo.TalvelixComAddin
                         {
                             retVal = retVal.Replace(sheetName + "!", string.Empty);
                         }
-                        else if (sheetTest.Contains(" "))
+                        else if (Regex.IsMatch(sheetTest, @"^[0-9]|[^A-Za-z0-9_]"))
                         {
-                            // Sheet names with spaces get their quotes back, e.g. My Sheet!A1
-                            // becomes 'My Sheet'!A1, so the text stays a valid reference.
-                            retVal = retVal.Replace(sheetTest, string.Format("'{0}'", sheetTest));
+                            // Sheet names with spaces, symbols or a leading digit get their quotes
+                            // back, e.g. My Sheet!A1 becomes 'My Sheet'!A1, so the text stays a
+                            // valid reference.
+                            retVal = string.Format("'{0}'{1}", sheetTest, retVal.Substring(pos));
                         }
 
                     }
