@@ -784,7 +784,8 @@ namespace Sollavo.TalvelixComAddin.Controls
                     }
                     else
                     {
-                        this.PostSearchResults();
+                        m_searchCellsSeeded = true;
+                        this.HandleSearchResultsChanged();
                     }
                 }
                 catch (Exception ex)
