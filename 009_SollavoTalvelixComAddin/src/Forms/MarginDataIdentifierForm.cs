@@ -197,7 +197,7 @@ namespace Sollavo.TalvelixComAddin.Forms
                     int resultItem = cmbRankType.Items.Add(cmbItem);
 
                     // Matching ignores case. If several types match, the last one stays selected.
-                    if (m_idParams.RankType != null && m_idParams.RankType.IsLiteral && !String.IsNullOrEmpty(m_idParams.RankType.Value) && displayName.Equals(m_idParams.RankType.Value, StringComparison.InvariantCultureIgnoreCase))
+                    if (!String.IsNullOrEmpty(selectedRankType) && displayName.Equals(selectedRankType, StringComparison.InvariantCultureIgnoreCase))
                     {
                         cmbRankType.SelectedIndex = resultItem;
                         bFoundSelectedType = true;
