@@ -1134,7 +1134,7 @@ namespace Sollavo.TalvelixComAddin.Wrappers {
                     // possible identifier values are key/value pairs
                     // e.g. INSTRUMENTTYPE=SECURITIES;INDUSTRYGROUP=TELECOMMUNICATIONS;TICKER=TLKM;
 
-                    string[] idStrings = identifierString.Split(';');
+                    string[] idStrings = identifierString.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
                     foreach (string s in idStrings) {
                         string idSubStringType = string.Empty;

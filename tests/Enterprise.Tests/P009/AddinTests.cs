@@ -159,7 +159,7 @@ namespace Enterprise.Tests.P009
 			Assert.Equal("msg", evaluate("=dxIfMessage(\"#DX: PENDING#\",\"msg\")"));
 
 			string[] cells = { "=dx(\"ANY=MSFT\",\"Group.Instrument.InstrumentName\")", "=dxg(\"ANY=MSFT\",\"InstrumentName\")",
-				"=dxsf(\"ANY=MSFT\",\"InstrumentName\")", "=dxd(\"ANY=MSFT\",\"InstrumentName\",,,,\"GroupData\")",
+				"=dxsf(\"ANY=MSFT\",\"InstrumentName\")", "=dxd(\"ANY=MSFT\",\"InstrumentName\",,,,\"GroupData\")", "=dxg(\"ANY=MSFT;\",\"InstrumentName\")",
 				"=dxim(\"ANY=MSFT\",\"InstrumentName\")", "=dxc(\"ANY=MSFT\",\"InstrumentName\")", "=dxcv(\"ANY=MSFT\",\"InstrumentName\")",
 				"=dxx(\"EUR\")", "=dxp(\"ANY=MSFT\",\"InstrumentName\")", "=dxap(\"ACCOUNT=1\",\"InstrumentName\")",
 				"=dxi(\"ANY=MSFT\",\"InstrumentName\")", "=dxpn(\"ANY=MSFT\",\"InstrumentName\")", "=dxrefresh()" };
@@ -170,9 +170,9 @@ namespace Enterprise.Tests.P009
 					((Worksheet)m_host.App.ActiveSheet).get_Range("H" + (i + 1), Type.Missing).Formula = cells[i];
 				}
 			});
-			Assert.True(m_host.WaitUntil(() => Enumerable.Range(1, 4).All(i => m_host.CellText("H" + i) == "Microsoft Corp")),
+			Assert.True(m_host.WaitUntil(() => Enumerable.Range(1, 5).All(i => m_host.CellText("H" + i) == "Microsoft Corp")),
 				string.Join("|", Enumerable.Range(1, cells.Length).Select(i => m_host.CellText("H" + i))));
-			Assert.True(m_host.WaitUntil(() => Enumerable.Range(5, cells.Length - 4).All(i => m_host.CellText("H" + i).Length > 0 && !m_host.CellText("H" + i).Contains("PENDING")
+			Assert.True(m_host.WaitUntil(() => Enumerable.Range(6, cells.Length - 5).All(i => m_host.CellText("H" + i).Length > 0 && !m_host.CellText("H" + i).Contains("PENDING")
 				&& !m_host.CellText("H" + i).StartsWith("#VALUE") && !m_host.CellText("H" + i).StartsWith("#NAME"))),
 				string.Join("|", Enumerable.Range(1, cells.Length).Select(i => m_host.CellText("H" + i))));
 
