@@ -1213,8 +1213,8 @@ namespace Sollavo.TalvelixRtdServer
                 if (RtdLocalConfig.Instance.IsIntegrationMode)
                 {
                     // This requires login details from the platform. With no platform login,
-                    // LastKnownLoginDetails is null and this throws.
-                    compression = this.m_loginFactory.LastKnownLoginDetails.HttpCompressionEnabled == true;
+                    // LastKnownLoginDetails is null and compression stays off.
+                    compression = this.m_loginFactory.LastKnownLoginDetails != null && this.m_loginFactory.LastKnownLoginDetails.HttpCompressionEnabled == true;
                 }
                 else
                 {
