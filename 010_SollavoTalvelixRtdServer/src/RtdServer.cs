@@ -621,9 +621,9 @@ namespace Sollavo.TalvelixRtdServer
                 {
                     if (!String.IsNullOrEmpty(permission))
                     {
-                        // First throws when no category matches the permission name, so the null
-                        // check below never sees a missing entry.
-                        PermissionCategory desiredPermissionCat = RtdConfig.Instance.PermissionCategoriesExt.First(x => x.PermissionName.Equals(permission, StringComparison.InvariantCultureIgnoreCase));
+                        // FirstOrDefault returns null when no category matches the permission name,
+                        // and the null check below skips that permission.
+                        PermissionCategory desiredPermissionCat = RtdConfig.Instance.PermissionCategoriesExt.FirstOrDefault(x => x.PermissionName.Equals(permission, StringComparison.InvariantCultureIgnoreCase));
                         if (desiredPermissionCat != null)
                         {
                             string shortName = desiredPermissionCat.ShortName;
@@ -771,7 +771,9 @@ namespace Sollavo.TalvelixRtdServer
                 }
 
                 // The refresh runs on the calling thread and reads m_completedTopics and
-                // m_dateTopicsByUpdateType without their locks.
+                // m_dateTopicsByUpdateType while holding their locks.
+                lock (m_completedTopics)
+                lock (m_dateTopicsByUpdateType)
                 if (m_completedTopics.Count > 0)
                 {
                     if (queryDate > DateTime.MinValue && queryDate < DateTime.MaxValue)
@@ -1065,7 +1067,7 @@ namespace Sollavo.TalvelixRtdServer
 
                     RtdLogging.LogError(Logger, exception);
                     RtdLogging.LogMessage(Logger, Level.Info, "Attempt #{0} to update Excel failed. {1} attempts remaining. {2} topics pending.",
-                                      m_failedAttemptCount, maxAttempts - m_failedAttemptCount, pendingList.Count);
+                                      m_failedAttemptCount, maxAttempts - m_failedAttemptCount, pendingList != null ? pendingList.Count : 0);
                 }
                 else
                 {
