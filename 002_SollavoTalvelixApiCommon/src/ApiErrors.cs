@@ -7,7 +7,7 @@ namespace Sollavo.TalvelixApiCommon
 {
     /// <summary>
     /// Represents an error in the ApiResult.ErrorCodes class. This is a tiny wrapper class so that we can use 
-    /// Generic of List&lt;int&gt;. Added in response to SQL-2436. 
+    /// Generic of List&lt;int&gt;. 
     /// </summary>
     /// <remarks>
     /// A single ApiErrorInfo can have multiple error codes. This happens is situations
@@ -113,82 +113,52 @@ namespace Sollavo.TalvelixApiCommon
         /// <summary>
         /// Used when providing an unrecognised @idType parameter value
         /// </summary>
-        /// <remarks>
-        /// Added as part of MAS-2394
-        /// </remarks>
         public const int ERROR_CODE_INVALID_ID_TYPE = 5;
 
         /// <summary>
         /// Used when the an invalid modifier is applied to a field
         /// </summary>
-        /// <remarks>
-        /// Added as part of MAS-2326
-        /// </remarks>
         public const int ERROR_CODE_INVALID_MODIFIER = 6;
 
         /// <summary>
         /// Used when an invalid date is requested
         /// </summary>
-        /// <remarks>
-        /// Added as part of MAS-2455
-        /// </remarks>
         public const int ERROR_CODE_INVALID_DATE = 7;
 
         /// <summary>
         /// Used when late dates are requested for a property that only contains the latest
         /// value, such as Exchange Rate.
         /// </summary>
-        /// <remarks>
-        /// Added as part of MAS-2406
-        /// </remarks>
         public const int ERROR_CODE_LATEST_DATA_ONLY = 8;
 
         /// <summary>
         /// Used when the field modifier is accessed as invalid against the request.
         /// </summary>
-        /// <remarks>
-        /// Added as part of MAS-2507
-        /// </remarks>
         public const int ERROR_CODE_INAPPLICABLE_FIELD = 9;
 
         /// <summary>
         /// Used when the result index exceeds the bounds of the available entries
         /// </summary>
-        /// <remarks>
-        /// Added as part of MAS-2733
-        /// </remarks>
         public const int ERROR_CODE_INVALID_MODIFIER_INDEX = 10;
 
         /// <summary>
         /// Used when the method being called is not valid in context.
         /// </summary>
-        /// <remarks>
-        /// Added as part of BRS-1373
-        /// </remarks>
         public const int ERROR_CODE_INAPPLICABLE_METHOD = 11;
 
         /// <summary>
         /// Used when a filter has been applied more than once.
         /// </summary>
-        /// <remarks>
-        /// Added as part of BRS-1380.
-        /// </remarks>
         public const int ERROR_CODE_DUPLICATE_FILTER = 12;
 
         /// <summary>
         /// Used when providing an unrecognised @OrderType parameter value in the Search API
         /// </summary>
-        /// <remarks>
-        /// Added as part of MAS-2867
-        /// </remarks>
         public const int ERROR_CODE_INVALID_ORDER_TYPE = 13;
 
         /// <summary>
         /// Used when a rank filter is invalid
         /// </summary>
-        /// <remarks>
-        /// Added as part of MAS-2969
-        /// </remarks>
         public const int ERROR_CODE_INVALID_RANK = 14;
 
         /// <summary>

@@ -86,7 +86,7 @@ namespace Sollavo.TalvelixApiCommon
 
         /// <summary>
         /// Special wrapper for when we sort the properties. The WSDL generator doesn't work with List types, so living with a wrapper around 
-        /// ApiProperty[] as a result. Added as a result of MAS-2312
+        /// ApiProperty[] as a result.
         /// </summary>
         [XmlElement("Property")]
         public ApiProperty[] Properties

@@ -6,7 +6,7 @@ namespace Sollavo.TalvelixApiCommon
 {
 	/// <summary>
 	/// Class used to describe an InternalProperty's filter in relation to its applicable
-	/// filters. Added as part of BRS-1367.
+	/// filters.
 	/// </summary>
     [Serializable()]
     public class ApplicablePropertyFilter : BaseElement

@@ -6,7 +6,7 @@ namespace Sollavo.TalvelixApiCommon
     /// <summary>
     /// Wrapper component to provide the range support for a property in terms
     /// of it's maximum possible modifier index. This is used so that the Browser can
-    /// communicate effectively with the webservice. Added as part of MAS-2733.
+    /// communicate effectively with the webservice.
     /// </summary>
     [Serializable()]
     public class ApplicablePropertyModifier

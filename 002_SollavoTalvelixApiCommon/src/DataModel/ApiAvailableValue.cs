@@ -7,7 +7,7 @@ namespace Sollavo.TalvelixApiCommon.DataModel
 {
     /// <summary>
     /// Used for a value which can be validly provided for some idType. It has the same general idea as an
-    /// ApiResult, it's just that we only want Name, DisplayName and Description. Added as part of SQL-2538.
+    /// ApiResult, it's just that we only want Name, DisplayName and Description.
     /// </summary>
     [Serializable()]
     public class ApiAvailableValue : BaseElement

@@ -20,7 +20,7 @@ namespace Sollavo.Util.Serialization
                 string date;
                 DateTime dateValue = (DateTime)value;
 
-                // [SCAPQWI-155] Serialize DateTime values without 'Time Of Day' to simple 
+                // Serialize DateTime values without 'Time Of Day' to simple 
                 // string representation without time component.
                 if (dateValue.TimeOfDay.TotalSeconds == 0)
                 {

@@ -743,7 +743,7 @@ namespace Caldera.ShellHandler
         {
             if (xml == null) { throw new ArgumentNullException("xml"); }
 
-            // Bug 59656: Deprecation of Rtd Assemblies
+            // Deprecation of Rtd Assemblies
             // In order to deserialize messages from 5.2 formatters, 
             // namespace must be explicitly changed to CalderaShellHandler
             xml = xml.Replace("Caldera.Desktop.ShellHandler", "Caldera.ShellHandler");

@@ -61,7 +61,7 @@ namespace Sollavo.TalvelixComAddin.Forms
             m_dataDefinition = dataDefinition;
             TalvelixFormulaParams.FromIdentifierString(m_currentIdentifier, currentIdentifier, TalvelixFormulaParams.TextBoxValueIsLiteral(currentIdentifier));
 
-            // Create a title unless a non-null title has been supplied at form creation, see BUG10222
+            // Create a title unless a non-null title has been supplied at form creation
             if(!String.IsNullOrEmpty(title))
             {
                 this.Text = title;
@@ -336,7 +336,7 @@ namespace Sollavo.TalvelixComAddin.Forms
 
                         control = numberSelectControl;
 
-                        // Add a check box to facilitate no rank to be passed to the API - see BUG10222
+                        // Add a check box to facilitate no rank to be passed to the API
                         CheckBox cb = new CheckBox();
                         cb.Location = new System.Drawing.Point(numberSelectControl.Location.X + numberSelectControl.Size.Width + 5, nextLocation.Y);
                         // The starting check state comes from the rankOptional constructor
@@ -389,7 +389,6 @@ namespace Sollavo.TalvelixComAddin.Forms
                         else
                         {
                             // No rank maxims defined so remove rank type from supported identifiers
-                            // see BUG9561
                             rankTypesChecked = true;
                         }
                     }
@@ -814,13 +813,13 @@ namespace Sollavo.TalvelixComAddin.Forms
                             if (item is ApiAvailableValue)
                             {
                                 ApiAvailableValue v = item as ApiAvailableValue;
-                                value = v.Name; // API accepts default name as arugment then defaults to first available value in the rannk list, BUG11022 E4 not fully installed correct
+                                value = v.Name; // API accepts default name as arugment then defaults to first available value in the rannk list
                             }
                             else if (item is GenericRankDisplayItem)
                             {
                                 GenericRankDisplayItem itemToAdd = item as GenericRankDisplayItem;
 
-                                // No longer necessary to exclude the "None" as a rank value - see BUG10656
+                                // No longer necessary to exclude the "None" as a rank value
                                 if (itemToAdd.ToString() != DEFAULT)
                                 {
                                     // The <Default> entry yields an empty value, which
