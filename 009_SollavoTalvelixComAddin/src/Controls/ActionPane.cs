@@ -752,17 +752,17 @@ namespace Sollavo.TalvelixComAddin.Controls
                             // return are discarded.
                             if (AddinHelper.IsInternalUser)
                             {
-                                GetSafeRtdValue(row, 1);
+                                GetSafeRtdValue(row, INST_ID_COL);
                             }
 
-                            GetSafeRtdValue(row, 2);
-                            GetSafeRtdValue(row, 3);
-                            GetSafeRtdValue(row, 4);
-                            GetSafeRtdValue(row, 5);
-                            GetSafeRtdValue(row, 6);
-                            GetSafeRtdValue(row, 7);
-                            GetSafeRtdValue(row, 8);
-                            GetSafeRtdValue(row, 9);
+                            GetSafeRtdValue(row, INST_NAME_COL);
+                            GetSafeRtdValue(row, TICKER_COL);
+                            GetSafeRtdValue(row, MARKET_COL);
+                            GetSafeRtdValue(row, EXCHANGE_COL);
+                            GetSafeRtdValue(row, ISIN_COL);
+                            GetSafeRtdValue(row, SEDOL_COL);
+                            GetSafeRtdValue(row, CUSIP_COL);
+                            GetSafeRtdValue(row, QUICK_COL);
                         }
 
                         m_searchGridComplete = true;
@@ -2632,19 +2632,19 @@ namespace Sollavo.TalvelixComAddin.Controls
                     {
                         if (AddinHelper.IsInternalUser)
                         {
-                            dataRow[INST_ID_COL_NAME] = this.GetSafeRtdValue(i, 1);
+                            dataRow[INST_ID_COL_NAME] = this.GetSafeRtdValue(i, INST_ID_COL);
                         }
 
-                        dataRow[INST_NAME_COL_NAME] = this.GetSafeRtdValue(i, 2);
-                        dataRow[TICKER_COL_NAME] = this.GetSafeRtdValue(i, 3);
+                        dataRow[INST_NAME_COL_NAME] = this.GetSafeRtdValue(i, INST_NAME_COL);
+                        dataRow[TICKER_COL_NAME] = this.GetSafeRtdValue(i, TICKER_COL);
                         // The assignment order does not matter here because each value goes into a
                         // named column.
-                        dataRow[SEDOL_COL_NAME] = this.GetSafeRtdValue(i, 7);
-                        dataRow[MARKET_COL_NAME] = this.GetSafeRtdValue(i, 4);
-                        dataRow[EXCHANGE_COL_NAME] = this.GetSafeRtdValue(i, 5);
-                        dataRow[ISIN_COL_NAME] = this.GetSafeRtdValue(i, 6);
-                        dataRow[CUSIP_COL_NAME] = this.GetSafeRtdValue(i, 8);
-                        dataRow[QUICK_COL_NAME] = this.GetSafeRtdValue(i, 9);
+                        dataRow[SEDOL_COL_NAME] = this.GetSafeRtdValue(i, SEDOL_COL);
+                        dataRow[MARKET_COL_NAME] = this.GetSafeRtdValue(i, MARKET_COL);
+                        dataRow[EXCHANGE_COL_NAME] = this.GetSafeRtdValue(i, EXCHANGE_COL);
+                        dataRow[ISIN_COL_NAME] = this.GetSafeRtdValue(i, ISIN_COL);
+                        dataRow[CUSIP_COL_NAME] = this.GetSafeRtdValue(i, CUSIP_COL);
+                        dataRow[QUICK_COL_NAME] = this.GetSafeRtdValue(i, QUICK_COL);
                         dataRow[DXLID_COL_NAME] = this.GetSafeRtdValue(i, DXLID_COL);
                         if (newDataRow)
                         {
