@@ -1214,7 +1214,7 @@ namespace Sollavo.TalvelixRtdServer
                 {
                     // This requires login details from the platform. With no platform login,
                     // LastKnownLoginDetails is null and compression stays off.
-                    compression = this.m_loginFactory.LastKnownLoginDetails != null && this.m_loginFactory.LastKnownLoginDetails.HttpCompressionEnabled == true;
+                    compression = LoggedInToCaldera && this.m_loginFactory.LastKnownLoginDetails.HttpCompressionEnabled == true;
                 }
                 else
                 {
