@@ -755,6 +755,7 @@ namespace Caldera.ShellHandler
                 ms.Seek(0, SeekOrigin.Begin);
                 SoapFormatter soapFormatter = new SoapFormatter();
                 soapFormatter.AssemblyFormat = FormatterAssemblyStyle.Simple;
+                soapFormatter.Binder = new SocketCommandBinder();
                 deserialized = soapFormatter.Deserialize(ms);
             }
 

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Caldera.Desktop.Client.ShellHandler;
 using Caldera.ShellHandler;
 using Microsoft.Win32;
 using Xunit;
@@ -190,6 +193,18 @@ namespace Enterprise.Tests.P006
 			Assert.Equal("true", a["CHECKONLY"]);
 			Assert.Equal("Rtd", a["app"]);
 			Assert.Null(a["stray"]);
+		}
+
+		[Fact]
+		public void SocketMessagesReadBackOnlyAsCommands()
+		{
+			byte[] message = Encoding.UTF8.GetBytes(SharedUtils.SerializeToSoap(new SocketPlayTapeCommand(new byte[] { 1, 2, 3 }, 5, 2, 1, 10)));
+			SocketPlayTapeCommand command = (SocketPlayTapeCommand)SocketCommandBase.GetCommand(message);
+			Assert.Equal(new byte[] { 1, 2, 3 }, command.Tape);
+			Assert.Equal(10, command.RepeatTimeoutMinutes);
+
+			message = Encoding.UTF8.GetBytes(SharedUtils.SerializeToSoap(new Uri("http://127.0.0.1/")));
+			Assert.Throws<SerializationException>(() => SocketCommandBase.GetCommand(message));
 		}
 	}
 }
