@@ -202,6 +202,7 @@ namespace Sollavo.Util.Serialization
             using (FileStream aStoreStream = createFileStream(isolatedStorageFolder, path))
             {
                 BinaryFormatter aStore = new BinaryFormatter();
+                aStore.Binder = new DeclaredTypesBinder(typeof(T));
                 result = aStore.Deserialize(aStoreStream) as T;
             }
             return result;

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Sollavo.Util.Serialization;
 using Xunit;
 
@@ -41,6 +43,12 @@ namespace Enterprise.Tests.P005
 				string binFile = Path.Combine(dir.Path, "item.bin");
 				ObjectXmlSerializationHelper<SampleItem>.save(item("bin"), binFile, SerializedFormat.Binary);
 				same(item("bin"), ObjectXmlSerializationHelper<SampleItem>.load(binFile, SerializedFormat.Binary));
+				// a binary file holding another type is refused before that type is built
+				using (FileStream stream = File.Create(binFile))
+				{
+					new BinaryFormatter().Serialize(stream, new Version(1, 2));
+				}
+				Assert.Throws<SerializationException>(() => ObjectXmlSerializationHelper<SampleItem>.load(binFile, SerializedFormat.Binary));
 			}
 
 			string encoded = ObjectXmlSerializationHelper<SampleItem>.saveToString(item("b64 é"), true);
