@@ -116,17 +116,16 @@ namespace Sollavo.TalvelixApiCommon.Plugin
                     {
                         // check versions
                         Version oldVer = new Version("0.1");
-                        if (!string.IsNullOrEmpty(current.Metadata.Version))
+                        // When parsing fails, TryParse writes null, so the version is set back to 0.1.
+                        if (!string.IsNullOrEmpty(current.Metadata.Version) && !Version.TryParse(current.Metadata.Version, out oldVer))
                         {
-                            // When parsing fails, TryParse writes null to oldVer rather than
-                            // keeping 0.1.
-                            Version.TryParse(current.Metadata.Version, out oldVer);
+                            oldVer = new Version("0.1");
                         }
 
                         Version newVer = new Version("0.1");
-                        if (!string.IsNullOrEmpty(item.Metadata.Version))
+                        if (!string.IsNullOrEmpty(item.Metadata.Version) && !Version.TryParse(item.Metadata.Version, out newVer))
                         {
-                            Version.TryParse(item.Metadata.Version, out newVer);
+                            newVer = new Version("0.1");
                         }
 
                         if (newVer > oldVer)

@@ -103,7 +103,9 @@ namespace Enterprise.Tests.P001
 				PluginContext context = new PluginContext("demo", "demo");
 
 				IPluginDataProviderFactory factory = config.GetDataProviderFactory("TestQuotes");
-				Assert.Equal(1, config.GetAllDataProviders().Length);
+				Assert.Equal(2, config.GetAllDataProviders().Length);
+				// versions that do not parse count as 0.1, so the first of the two is kept
+				Assert.NotNull(config.GetDataProviderFactory("Untagged"));
 				Assert.True(factory.GetDataPermission(context).HasCategory("v2"));
 				Assert.Null(config.GetDataProviderFactory("Other"));
 				Assert.True(config.GetAllDataPermissions(context)[0].HasCategory("demo"));
@@ -173,6 +175,16 @@ namespace Enterprise.Tests.P001
 		public class QuoteProviderFactoryV2 : QuoteProviderFactoryV1
 		{
 			protected override string Version { get { return "v2"; } }
+		}
+
+		[Plugin(Name = "Untagged", Version = "beta")]
+		public class UntaggedFactoryBeta : QuoteProviderFactoryV1
+		{
+		}
+
+		[Plugin(Name = "Untagged", Version = "gamma")]
+		public class UntaggedFactoryGamma : QuoteProviderFactoryV1
+		{
 		}
 
 		public class QuotePermission : IPluginDataPermission
