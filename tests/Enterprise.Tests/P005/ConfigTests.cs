@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using Sollavo.Util.Configuration;
+using Sollavo.Util.Configuration.DataModel;
+using Sollavo.Util.Serialization;
 using Sollavo.Util.Exceptions;
 using Xunit;
 
@@ -98,6 +100,31 @@ namespace Enterprise.Tests.P005
 		}
 
 		[Fact]
+		public void EachEnvironmentLevelKeepsItsOwnValues()
+		{
+			EnvironmentConfig config = ObjectXmlSerializationHelper<EnvironmentConfig>.loadFromString("<EnvironmentConfig name='Root'>"
+				+ "<Variables><Variable name='Region'>eu</Variable></Variables>"
+				+ "<VariableBlocks><VariableBlock name='Web'><Variables><Variable name='Url'>http://%Host%/api</Variable></Variables></VariableBlock></VariableBlocks>"
+				+ "<Environments><Environment name='A'><Variables><Variable name='Host'>a-host</Variable></Variables>"
+				+ "<VariableBlockReferences><VariableBlockReference>Web</VariableBlockReference></VariableBlockReferences></Environment>"
+				+ "<Environment name='B'><Variables><Variable name='Host'>b-host</Variable></Variables>"
+				+ "<VariableBlockReferences><VariableBlockReference>Web</VariableBlockReference></VariableBlockReferences></Environment></Environments></EnvironmentConfig>");
+			config.PerformPostSerialisationProcessing();
+			EnvironmentHierarchyBase a = config.GetHierarchyLevelByNamespace("Root.A");
+			EnvironmentHierarchyBase b = config.GetHierarchyLevelByNamespace("Root.B");
+
+			// both levels resolve the shared block with their own host
+			Assert.Equal("http://a-host/api", a.GetVariable("Url").Value);
+			Assert.Equal("http://b-host/api", b.GetVariable("Url").Value);
+
+			// setting an inherited variable on a level leaves the parent and the other levels as they are
+			a.SetVariable("Region", "us");
+			Assert.Equal("us", a.GetVariable("Region").Value);
+			Assert.Equal("eu", config.GetVariable("Region").Value);
+			Assert.Equal("eu", b.GetVariable("Region").Value);
+		}
+
+		[Fact]
 		public void FaultsAreReported()
 		{
 			using (TempDir dir = new TempDir())
@@ -108,6 +135,11 @@ namespace Enterprise.Tests.P005
 				dir.Write("overlay.xml", "<SampleConfig><Fields><Field name='a' value='2'/></Fields></SampleConfig>");
 				Exception e = Assert.Throws<ApplicationException>(() => new SampleConfig(dir.Path, "main.xml", true).load());
 				Assert.Contains("keys a", e.Message);
+
+				EnvironmentConfig circular = ObjectXmlSerializationHelper<EnvironmentConfig>.loadFromString("<EnvironmentConfig name='Root'><Variables>"
+					+ "<Variable name='A'>%B%</Variable><Variable name='B'>x-%A%</Variable></Variables></EnvironmentConfig>");
+				circular.PerformPostSerialisationProcessing();
+				Assert.Throws<EnvironmentConfigException>(() => circular.Variables);
 
 				dir.Write("unknown.xml", "<SampleConfig><Server>%Nope%</Server></SampleConfig>");
 				withEnvironment(dir, () =>

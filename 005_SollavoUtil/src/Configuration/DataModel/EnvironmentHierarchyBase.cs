@@ -182,8 +182,11 @@ namespace Sollavo.Util.Configuration.DataModel
                         {
                             if (!variables.Contains(variable))
                             {
-                                variable.SourceNamespace = varBlock.Name;
-                                variables.Add(variable);
+                                // Each level takes a copy, so substituting its values leaves the
+                                // shared block as it is for the other levels that reference it.
+                                Variable blockVariable = variable.Clone();
+                                blockVariable.SourceNamespace = varBlock.Name;
+                                variables.Add(blockVariable);
                             }
                         }
                     }
@@ -203,7 +206,8 @@ namespace Sollavo.Util.Configuration.DataModel
                 {
                     if (!variables.Contains(variable))
                     {
-                        variables.Add(variable);
+                        // A copy, so SetVariable on this level leaves the parent's value as it is.
+                        variables.Add(variable.Clone());
                     }
                 }
             }
@@ -241,6 +245,16 @@ namespace Sollavo.Util.Configuration.DataModel
         /// </summary>
         private void replaceValueVariables(Variable variable, ref SortedList<String, String> missingVariables)
         {
+            // A variable met again while its own references are being resolved refers to itself,
+            // directly or through other variables.
+            if (m_variablesBeingReplaced.Contains(variable))
+            {
+                throw (new EnvironmentConfigException(String.Format("The variable '{0}' in environment '{1}' references itself.",
+                    variable.Name,
+                    this.Namespace)));
+            }
+            m_variablesBeingReplaced.Add(variable);
+
             List<string> variableNames = findValueVariables(variable.Value);
 
             Variable referencedVariable;
@@ -257,8 +271,7 @@ namespace Sollavo.Util.Configuration.DataModel
                     if (referencedVariable.Value != null)
                     {
                         // Resolves nested references before substituting. Two variables that refer
-                        // to each other would recurse without end, because validateVariables only
-                        // catches a direct self-reference.
+                        // to each other are stopped at the top of this method.
                         if (referencedVariable.Value.Contains('%'))
                         {
                             replaceValueVariables(referencedVariable, ref missingVariables);
@@ -282,6 +295,8 @@ namespace Sollavo.Util.Configuration.DataModel
                     missingVariables.Add(variableName, variableName);
                 }
             }
+
+            m_variablesBeingReplaced.Remove(variable);
         }
 
         /// <summary>
@@ -344,5 +359,6 @@ namespace Sollavo.Util.Configuration.DataModel
         
         private string m_namespace;
         private List<Variable> m_variables;
+        private List<Variable> m_variablesBeingReplaced = new List<Variable>();
     }
 }

@@ -42,6 +42,11 @@ namespace Sollavo.Util.Configuration.DataModel
         [XmlIgnore]
         public string SourceNamespace { get; set; }
 
+        public Variable Clone()
+        {
+            return (Variable)this.MemberwiseClone();
+        }
+
         public override bool Equals(object obj)
         {
             Variable other = obj as Variable;
