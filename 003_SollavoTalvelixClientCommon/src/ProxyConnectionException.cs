@@ -4,7 +4,7 @@ namespace Sollavo.TalvelixClientCommon
 {
     /// <summary>
     /// Thrown by ProxyHelper.InitialiseConnection when no proxy, failover address or the default
-    /// proxy could reach the service.
+    /// proxy could reach the service, or when the connection failed with any other error.
     /// </summary>
     public class ProxyConnectionException : Exception
     {

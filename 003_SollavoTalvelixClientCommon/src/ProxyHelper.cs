@@ -499,13 +499,15 @@ namespace Sollavo.TalvelixClientCommon
                             else
                             {
                                 m_currentState = ApiWebServiceInitState.Failed;
+                                throw new ProxyConnectionException(ex);
                             }
                         }
                         else
                         {
-                            // Any other error ends the loop here; Failed stops it without
-                            // throwing, unlike the exhausted failover branch.
+                            // Any other error ends the attempts here, and the caller gets it as
+                            // in the exhausted failover branch.
                             m_currentState = ApiWebServiceInitState.Failed;
+                            throw new ProxyConnectionException(ex);
                         }
                     }
                 }

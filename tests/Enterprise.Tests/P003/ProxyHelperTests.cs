@@ -76,6 +76,12 @@ namespace Enterprise.Tests.P003
 				Assert.Null(helper.Proxy);
 				Assert.StartsWith("GET /TalvelixApi/Api.asmx ", server.Requests[0]);
 			}
+			// an error outside the failover and proxy-authentication lists fails the connection
+			using (LoopbackHttp server = new LoopbackHttp(head => "401 Unauthorized"))
+			{
+				ProxyHelper helper = helperFor(config("<EnableNoProxy>true</EnableNoProxy>"));
+				Assert.Throws<ProxyConnectionException>(() => helper.InitialiseConnection(server.Url + "/TalvelixApi/Api.asmx"));
+			}
 		}
 
 		[Fact]
