@@ -15,6 +15,7 @@ namespace Sollavo.Util.FTP
         private object m_monitor = new object();
         private FTPC m_ftpc;
         private bool m_inError = false;		 // Is the client in an error state?
+        private bool m_notified = false;	// Has an event arrived since the current call started?
         private string m_errorMessage = string.Empty;	   		// Error return from initialization
         private int m_responseTimeout = 10000;
         /// <summary>
@@ -60,6 +61,7 @@ namespace Sollavo.Util.FTP
         public bool connect(bool forceLogin)
         {
             m_inError = false;
+            m_notified = false;
             // The error flag is cleared before the call so only errors from this connect are
             // reported; the call is followed by a wait for the Connected or Error event.
             m_ftpc.Connect();
@@ -89,11 +91,16 @@ namespace Sollavo.Util.FTP
 
         public bool login(bool forceDir)
         {
-            // The wait happens only if Login started; otherwise the result depends on the error
-            // flag left from earlier calls, since login does not clear it.
+            m_inError = false;
+            m_notified = false;
+            // The wait happens only if Login started; a refused login is an error.
             if (m_ftpc.Login())
             {
                 wait(m_responseTimeout);
+            }
+            else
+            {
+                m_inError = true;
             }
             if (!m_inError)
             {
@@ -226,6 +233,7 @@ namespace Sollavo.Util.FTP
         public bool downloadFile(string fileName, string tempFileName)
         {
             m_inError = false;
+            m_notified = false;
             bool success = false;
             bool download;
             string localFile = null;
@@ -265,14 +273,16 @@ namespace Sollavo.Util.FTP
         public bool uploadFile(string fileName, int fileSize)
         {
             m_inError = false;
+            m_notified = false;
             bool success = false;
-            // The return value of FileUpload is not checked; the wait always follows, and a
-            // missing completion event ends in a timeout exception.
-            m_ftpc.FileUpload(fileName, fileSize);
-            // Uses the size given by the caller, not the size of the local file.
-            int transferTimeout = m_responseTimeout + fileSize / m_lowestExpectedTransferRate;
-            wait(transferTimeout);
-            success = !m_inError;
+            // The wait happens only if the upload started; a refused upload returns false.
+            if (m_ftpc.FileUpload(fileName, fileSize))
+            {
+                // Uses the size given by the caller, not the size of the local file.
+                int transferTimeout = m_responseTimeout + fileSize / m_lowestExpectedTransferRate;
+                wait(transferTimeout);
+                success = !m_inError;
+            }
             return success;
         }
 
@@ -328,6 +338,7 @@ namespace Sollavo.Util.FTP
         private bool changeSingleDirectory(string directory)
         {
             m_inError = false;
+            m_notified = false;
             bool success = false;
             // A refused change skips the wait, and the method returns false without blocking.
             if (m_ftpc.DirChange(directory))
@@ -410,17 +421,18 @@ namespace Sollavo.Util.FTP
 
         private void notify()
         {
-            // PulseAll wakes only threads already waiting; an event raised before wait starts is
-            // missed, and the caller then times out.
+            // The flag keeps an event raised before wait starts, so that wait returns at once.
             lock(m_monitor)
             {
+                m_notified = true;
                 Monitor.PulseAll(m_monitor);
             }
         }
 
         /// <summary>
-        /// A timeout of zero or less waits without limit; a positive one throws FTPException when
-        /// it passes without a pulse.
+        /// Returns at once for an event that arrived since the call started, and takes it. A timeout
+        /// of zero or less waits without limit; a positive one throws FTPException when it passes
+        /// without a pulse.
         /// </summary>
         private void wait(int milliSecondsToWait)
         {
@@ -428,16 +440,17 @@ namespace Sollavo.Util.FTP
             {
                 if (milliSecondsToWait > 0)
                 {
-                    if (!Monitor.Wait(m_monitor, milliSecondsToWait))
+                    if (!m_notified && !Monitor.Wait(m_monitor, milliSecondsToWait))
                     {
                         // Seconds are rounded down, so 1,500 ms reports 1 second.
                         throw new FTPException("Time Out: No response from FTP server in " + milliSecondsToWait/1000 + " seconds.");
                     }
                 }
-                else
+                else if (!m_notified)
                 {
                     Monitor.Wait(m_monitor);
                 }
+                m_notified = false;
             }
         }
     }//class

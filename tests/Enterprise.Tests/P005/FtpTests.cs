@@ -66,6 +66,8 @@ namespace Enterprise.Tests.P005
 					Assert.False(refused.connect());
 					Assert.True(refused.InError);
 					Assert.Contains("530", refused.ErrorMessage);
+					// an upload the library refuses to start fails at once
+					Assert.False(refused.uploadFile("order.txt", 12));
 
 					FTPClient ftp = new FTPClient("127.0.0.1:" + port, "feed", "secret");
 					ftp.LocalFolder = local.Path;
@@ -86,6 +88,8 @@ namespace Enterprise.Tests.P005
 					Assert.Contains("order.txt", ftp.getFileNames().ToArray());
 					Assert.False(ftp.downloadFile("absent.txt"));
 					Assert.True(ftp.InError);
+					// the error of the failed download does not fail the next login
+					Assert.True(ftp.login());
 					Assert.True(ftp.disconnect());
 				}
 				finally
