@@ -202,13 +202,12 @@ namespace Sollavo.TalvelixApiCommon.DataModel
         /// Used to get the set of permitted dates for a given date range based on a restriction, used mostly by history services.
         /// </summary>
         /// <param name="range">the range against which a restriction should be applied.</param>
+        /// <param name="latestDate">the current latest date in the system (as configured by the user).</param>
         /// <returns>a DateRangeSet that contains the range specified, intersected with the date range defined by the restriction's attributes
         /// and checked against the latest date in the system.</returns>
-        public DateRangeSet getPermittedDates(DateRange range)
+        public DateRangeSet getPermittedDates(DateRange range, DateTime latestDate)
         {
-            // range.To stands in for the latest date here. Calls with different range ends will
-            // recompute the cached range.
-            checkLatestDate(range.To);
+            checkLatestDate(latestDate);
             return new DateRangeSet { {DateRange.Intersection(range, m_dateRange), true} };
         }
     }

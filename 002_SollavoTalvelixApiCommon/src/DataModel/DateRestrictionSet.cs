@@ -88,9 +88,10 @@ namespace Sollavo.TalvelixApiCommon.DataModel
         /// This is only used by a Historical Data Service call.
         /// </summary>
         /// <param name="range">the range to be evaluated.</param>
+        /// <param name="latestDate">the latest date in the system.</param>
         /// <returns>the dates permitted within the range given by the set of restrictions in this DateRestrictionSet.</returns>
         /// 
-        public DateRangeSet getPermittedDates(DateRange range)
+        public DateRangeSet getPermittedDates(DateRange range, DateTime latestDate)
         {
             // The union of each restriction's intersection with range. An empty Restrictions list
             // returns an empty set.
@@ -98,7 +99,7 @@ namespace Sollavo.TalvelixApiCommon.DataModel
 
             foreach (DateRestriction restriction in Restrictions)
             {
-                result.AddRange(restriction.getPermittedDates(range));
+                result.AddRange(restriction.getPermittedDates(range, latestDate));
             }
 
             return result;

@@ -109,6 +109,11 @@ namespace Enterprise.Tests.P001
 				Assert.Equal("Pricing", volume.Category);
 				Assert.True(volume.DateRestriction.isDatePermitted(new DateTime(2019, 6, 28), new DateTime(2020, 1, 31)));
 				Assert.False(volume.DateRestriction.isDatePermitted(new DateTime(2018, 1, 31), new DateTime(2020, 1, 31)));
+				// a history range that ends before the latest date is cut by the year before the latest date
+				Sollavo.Util.BaseTypes.DateRangeSet permitted = volume.DateRestriction.getPermittedDates(
+					new Sollavo.Util.BaseTypes.DateRange(new DateTime(2018, 1, 1), new DateTime(2019, 6, 28)), new DateTime(2020, 1, 31));
+				Assert.False(permitted.Contains(new DateTime(2018, 7, 2)));
+				Assert.True(permitted.Contains(new DateTime(2019, 6, 28)));
 				Assert.True(instrument.Properties.Find("Utilisation").LatestDataOnly);
 
 				ApiIdentifier type = config.ApiIdentifiers.Find("INSTRUMENTTYPE");
