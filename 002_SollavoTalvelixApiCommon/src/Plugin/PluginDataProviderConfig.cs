@@ -115,15 +115,16 @@ namespace Sollavo.TalvelixApiCommon.Plugin
                     if (newMap.TryGetValue(item.Metadata.Name, out current))
                     {
                         // check versions
-                        Version oldVer = new Version("0.1");
-                        // When parsing fails, TryParse writes null, so the version is set back to 0.1.
-                        if (!string.IsNullOrEmpty(current.Metadata.Version) && !Version.TryParse(current.Metadata.Version, out oldVer))
+                        // A missing version, or one that TryParse cannot read (it then writes
+                        // null), counts as 0.1.
+                        Version oldVer;
+                        if (string.IsNullOrEmpty(current.Metadata.Version) || !Version.TryParse(current.Metadata.Version, out oldVer))
                         {
                             oldVer = new Version("0.1");
                         }
 
-                        Version newVer = new Version("0.1");
-                        if (!string.IsNullOrEmpty(item.Metadata.Version) && !Version.TryParse(item.Metadata.Version, out newVer))
+                        Version newVer;
+                        if (string.IsNullOrEmpty(item.Metadata.Version) || !Version.TryParse(item.Metadata.Version, out newVer))
                         {
                             newVer = new Version("0.1");
                         }
