@@ -10,7 +10,7 @@ namespace Sollavo.Util.Serialization
     /// declare, recursively, which are the types a file saved from the root type holds. A file that
     /// names any other type is refused before that type is built.
     /// </summary>
-    public class DeclaredTypesBinder : SerializationBinder
+    internal class DeclaredTypesBinder : SerializationBinder
     {
         private HashSet<Type> m_allowedTypes = new HashSet<Type>();
 
